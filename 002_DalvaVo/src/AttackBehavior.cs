@@ -1,0 +1,208 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
+using ProjectMercury;
+
+namespace DalvaVo
+{
+    public class AttackBehavior : Behavior
+    {
+        private const float minDistanceEnemySquared = 4000000f;
+        private World world;
+
+        public Ship NearestEnemy
+        {
+            get;
+            private set;
+        }
+
+        public bool IsEnemyClose
+        {
+            get;
+            private set;
+        }
+
+        public Ship VisibleEnemy
+        {
+            get;
+            private set;
+        }
+
+        public AttackBehavior(Ship ship, World world):base(ship)
+        {
+            this.world = world;
+        }
+
+        public bool CheckForVisibleEnemy()
+        {
+            // Ships are sorted farthest first, so FirstOrDefault picks the most distant active
+            // other ship, not the nearest one.
+            var others = World.localShips
+                .Where(ship => ship != null)
+                .Select(ship => new
+                {
+                    ship = ship,
+                    distance = Vector2.DistanceSquared(ship.Position, this.shipOBJ.Position)
+                })
+                .OrderByDescending(a => a.distance)
+                .Where(a => a.ship.Active && a.ship != this.shipOBJ)
+                .Select(a => a.ship);
+
+            Ship nearestVisible = others.FirstOrDefault();
+            // Placeholder squared distance used only when no candidate exists; that case is
+            // rejected below anyway.
+            float nearDist = 10000000000.0f;
+            if (nearestVisible != null)
+                nearDist = Vector2.DistanceSquared(nearestVisible.Position, this.shipOBJ.Position);
+            // Rejects a candidate with weapon index 6 and no projectiles in flight, or one farther
+            // than 500000 squared units (about 707 units).
+            if (nearestVisible == null || nearestVisible.WeaponIndex == 6 && nearestVisible.Projectiles.Count == 0 ||
+                nearDist > 500000)
+            {
+                VisibleEnemy = null;
+                return false;
+            }
+            else
+            {
+                VisibleEnemy = nearestVisible;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Linear scan for the closest ship. Every entry of World.localShips must be non-null,
+        /// since Position is read before any null check.
+        /// </summary>
+        public bool CheckForVisibleEnemy2()
+        {
+            float distance = 100000000000000.0f;
+            float nearestDistance = distance;
+            // Starts at 0, so if no distance beats the initial value, index 0 is used even if it
+            // is the ship itself or inactive.
+            int nearestIndex = 0;
+            for (int i = 0; i < World.localShips.Length; i++)
+            {
+                // The own ship is not skipped; if it is listed, its distance of zero makes it the
+                // nearest.
+                distance = Vector2.DistanceSquared(World.localShips[i].Position, this.shipOBJ.Position);
+                if (distance < nearestDistance)
+                {
+                    nearestIndex = i;
+                    nearestDistance = distance;
+                }
+            }
+
+            Ship nearestVisible = World.localShips[nearestIndex];
+            float nearDist = 10000000000.0f;
+            if (nearestVisible != null && nearestVisible.Active)
+                nearDist = Vector2.DistanceSquared(nearestVisible.Position, this.shipOBJ.Position);
+            if (nearestVisible == null || !nearestVisible.Active ||
+                nearestVisible.WeaponIndex == 6 && nearestVisible.Projectiles.Count == 0 ||
+                nearDist > 500000 || !world.IsInLineOfSight(this.shipOBJ, nearestVisible))
+            {
+                VisibleEnemy = null;
+                return false;
+            }
+            else
+            {
+                VisibleEnemy = nearestVisible;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Same farthest-first ordering as CheckForVisibleEnemy, so "nearest" here is the most
+        /// distant active other ship.
+        /// </summary>
+        public bool CheckForNearestEnemy()
+        {
+            var others = World.localShips
+                .Where(ship => ship != null)
+                .Select(ship => new
+                {
+                    ship = ship,
+                    distance = Vector2.DistanceSquared(ship.Position, this.shipOBJ.Position)
+                })
+                .OrderByDescending(a => a.distance)
+                .Where(a => a.ship.Active && a.ship != this.shipOBJ)
+                .Select(a => new { ship = a.ship, distance = a.distance });
+
+            var nearest = others.FirstOrDefault();
+
+            // Any candidate with weapon index 6 is rejected here, even with projectiles in flight,
+            // unlike the other checks.
+            if (nearest == null || nearest.ship.WeaponIndex == 6)
+            {
+                IsEnemyClose = false;
+                NearestEnemy = null;
+                return false;
+            }
+            else
+            {
+                NearestEnemy = nearest.ship;
+                // minDistanceEnemySquared is 4000000, so "close" means under 2000 units.
+                IsEnemyClose = nearest.distance < minDistanceEnemySquared;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Index scan like CheckForVisibleEnemy2; also fails whenever the own ship is not
+        /// attacking.
+        /// </summary>
+        public bool CheckForNearestEnemy2()
+        {
+            float distance = 100000000000000.0f;
+            float nearestDistance = distance;
+            int nearestIndex = 0;
+            for (int i = 0; i < World.localShips.Length; i++)
+            {
+                distance = Vector2.DistanceSquared(World.localShips[i].Position, this.shipOBJ.Position);
+                if (distance < nearestDistance)
+                {
+                    nearestIndex = i;
+                    nearestDistance = distance;
+                }
+            }
+
+            Ship nearest = World.localShips[nearestIndex];
+            if (nearest == null || !nearest.Active ||
+                nearest.WeaponIndex == 6 && nearest.Projectiles.Count == 0 || !this.shipOBJ.IsAttacking)
+            {
+                IsEnemyClose = false;
+                NearestEnemy = null;
+                return false;
+            }
+            else
+            {
+                NearestEnemy = nearest;
+                IsEnemyClose = nearestDistance < minDistanceEnemySquared;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Offset from this ship to a scattered point near the visible enemy; zero when there is
+        /// none.
+        /// </summary>
+        public Vector2 AimAtVisibleEnemy
+        {
+            get
+            {
+                if (VisibleEnemy != null)
+                {
+                    Vector2 victimPosition = VisibleEnemy.Position;
+                    Vector2 firenormal = victimPosition - shipOBJ.Position;
+                    // Scatter bound grows with range: at 500 units ranny is 50, so each axis
+                    // shifts by 0 to under 50 units, only positive.
+                    int ranny = (int)((victimPosition - shipOBJ.Position).Length() / 10f);
+                    victimPosition.X = victimPosition.X + (float)random.NextDouble() * random.Next(ranny);
+                    victimPosition.Y = victimPosition.Y + (float)random.NextDouble() * random.Next(ranny);
+                    return victimPosition - shipOBJ.Position;
+                }
+                else
+                    return Vector2.Zero;
+
+            }
+        }
+    }
+}
