@@ -10,8 +10,12 @@ namespace DalvaVo
 	/// </summary>
 	class MD5CryptoServiceProvider : MD5
 	{
+		readonly IncrementalHash inner = IncrementalHash.CreateHash(HashAlgorithmName.MD5);
 		public MD5CryptoServiceProvider()
 		{}
+		public override void Initialize() { }
+		protected override void HashCore(byte[] array, int ibStart, int cbSize) { inner.AppendData(array, ibStart, cbSize); }
+		protected override byte[] HashFinal() { return inner.GetHashAndReset(); }
 	}
 
     /// <summary>

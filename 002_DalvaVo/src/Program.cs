@@ -1,0 +1,9 @@
+namespace DalvaVo
+{
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+        }
+    }
+}
