@@ -196,7 +196,7 @@ namespace DalvaVo
 
         private static string[] namePieces = { "Cheese", "Eating", "Mud", "Battler", "Cold", "Hot", "Smell", "Tasty", "Nerdy", "Boring", "Dude", "Babe", "23", "25", "19" };
         private static Random r = new Random();
-        private static string[] gametypes = { "Piranha", "Multiplayer", "CO-OP", "CTF" };
+        internal static string[] gametypes = { "Piranha", "Multiplayer", "CO-OP", "CTF" };
         private static string[] datatypes = { "ScoreL", "ScoreS", "ScoreN", "Starts", "Kills", "Deaths", "Missions", "Rank", "", "", "", "" };
 
         private void AddHighscore(SignedInGamer g)
@@ -246,7 +246,7 @@ namespace DalvaVo
         }
 
 
-        private void AddHighscore(string name, bool network, bool sharable, int score, int statistic, string gameType)
+        internal static void AddHighscore(string name, bool network, bool sharable, int score, int statistic, string gameType)
         {
             string accessLevel = "ScoreL";
             // This overload never produces "ScoreN"; the network flag only affects how Storage
@@ -259,7 +259,7 @@ namespace DalvaVo
             Storage.Instance.AddHighscore(highscoreInfo, network);
         }
 
-        private void AddProgressData(string name, int starts, int kills, int deaths, int missions, int rank, int ships, int arenas)
+        internal static void AddProgressData(string name, int starts, int kills, int deaths, int missions, int rank, int ships, int arenas)
         {
             int level = r.Next(10) + 1;
             DateTime dateTime = new DateTime(Timing.NowTicks);

@@ -4,6 +4,10 @@ namespace DalvaVo
     {
         static void Main(string[] args)
         {
+            using (DalvaVo game = new DalvaVo())
+            {
+                game.Run();
+            }
         }
     }
 }

@@ -15,6 +15,17 @@ namespace Microsoft.Xna.Framework.Net
         }
 
         internal NetworkSession Session { get; private set; }
+
+        public string HostGamertag
+        {
+            get { return Session.Host.Gamertag; }
+        }
+
+        public int CurrentGamerCount
+        {
+            get { return Session.AllGamers.Count; }
+        }
+
         internal IEnumerable<SignedInGamer> LocalGamers { get; private set; }
     }
 

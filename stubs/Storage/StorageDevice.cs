@@ -23,5 +23,18 @@ namespace Microsoft.Xna.Framework.Storage
         {
             return AsyncOperation.End<StorageContainer>(result);
         }
+
+        /// <summary>
+        /// There is one device, so the selector hands it over without showing anything.
+        /// </summary>
+        public static IAsyncResult BeginShowSelector(AsyncCallback callback, object state)
+        {
+            return AsyncOperation.Begin(() => new StorageDevice(), callback, state);
+        }
+
+        public static StorageDevice EndShowSelector(IAsyncResult result)
+        {
+            return AsyncOperation.End<StorageDevice>(result);
+        }
     }
 }
