@@ -40,7 +40,7 @@ namespace DalvaVo
             try
             {
                 audioFolder = audioDirectory;
-                musicFolder = new DirectoryInfo(game.Content.RootDirectory + "\\audio\\music");
+                musicFolder = new DirectoryInfo(game.Content.RootDirectory + "/audio/music");
                 musicFileList = musicFolder.GetFiles("*.xnb");
                 audioFileList = audioFolder.GetFiles("*.xnb");
                 soundList = new Dictionary<string, SoundEffect>();
@@ -56,7 +56,7 @@ namespace DalvaVo
                     string soundName = Path.GetFileNameWithoutExtension(audioFileList[counter].Name);
                     // The names are listed from audioDirectory but loaded from audio\wav under the
                     // content root, so both must hold the same assets.
-                    soundList[soundName] = game.Content.Load<SoundEffect>("audio\\wav\\" + soundName);
+                    soundList[soundName] = game.Content.Load<SoundEffect>("audio/wav/" + soundName);
                     soundList[soundName].Name = soundName;
                     // Sounds are sorted by prefix: TAUNT_ sounds feed the taunt bag, CC_ sounds
                     // feed the radio chatter.
@@ -71,11 +71,11 @@ namespace DalvaVo
                     if (musicName.StartsWith("MusicGM_", StringComparison.Ordinal)) musicList.Add(musicName);
                 }
 
-                poemMusic = game.Content.Load<Song>("audio\\music\\IfRudyardKipling");
-                splashMusic = game.Content.Load<Song>("audio\\music\\MusicSM_KM_Truth of the Legend");
+                poemMusic = game.Content.Load<Song>("audio/music/IfRudyardKipling");
+                splashMusic = game.Content.Load<Song>("audio/music/MusicSM_KM_Truth of the Legend");
                 // At least one MusicGM_ file is needed; with none this index throws and is not
                 // caught.
-                soundtrack = game.Content.Load<Song>("audio\\music\\" + musicList[0]);
+                soundtrack = game.Content.Load<Song>("audio/music/" + musicList[0]);
             }
             catch (NoAudioHardwareException)
             {
@@ -206,7 +206,7 @@ namespace DalvaVo
             string musicName = musicListCopy[nRand];
             musicListCopy.RemoveAt(nRand);
             soundtrack = null;
-            soundtrack = game.Content.Load<Song>("audio\\music\\" + musicName);
+            soundtrack = game.Content.Load<Song>("audio/music/" + musicName);
             if (soundtrack == null) return;
             PlaySoundTrack();
         }

@@ -397,7 +397,7 @@ namespace DalvaVo
         {
             basicFXRenderer.LoadContent(contentManager);
 
-            UIVFX = contentManager.Load<ParticleEffect>(@"EffectLibrary\NotAvailableInTrialMode");
+            UIVFX = contentManager.Load<ParticleEffect>(@"EffectLibrary/NotAvailableInTrialMode");
             UIVFX.LoadContent(contentManager);
             UIVFX.Initialise();
         }
@@ -414,49 +414,49 @@ namespace DalvaVo
             for (int index = 0; index < LaserVFX.Length; index++)
             {
                 blankTexture = contentManager.Load<Texture2D>("Textures/graphHoriz");
-                LaserVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary\SimpleLaserTrail").DeepCopy();
+                LaserVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary/SimpleLaserTrail").DeepCopy();
                 LaserVFX[index].LoadContent(contentManager);
                 LaserVFX[index].Initialise();
             }
 
             for (int index = 0; index < RocketVFX.Length; index++)
             {
-                RocketVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary\RocketEngineEffect").DeepCopy();
+                RocketVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary/RocketEngineEffect").DeepCopy();
                 RocketVFX[index].LoadContent(contentManager);
                 RocketVFX[index].Initialise();
             }
 
             for (int index = 0; index < LaserExplosionVFX.Length; index++)
             {
-                LaserExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary\LaserExplosion").DeepCopy();
+                LaserExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary/LaserExplosion").DeepCopy();
                 LaserExplosionVFX[index].LoadContent(contentManager);
                 LaserExplosionVFX[index].Initialise();
             }
 
             for (int index = 0; index < RocketExplosionVFX.Length; index++)
             {
-                RocketExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary\RocketExplosion").DeepCopy();
+                RocketExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary/RocketExplosion").DeepCopy();
                 RocketExplosionVFX[index].LoadContent(contentManager);
                 RocketExplosionVFX[index].Initialise();
             }
 
             for (int index = 0; index < MineExplosionVFX.Length; index++)
             {
-                MineExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary\MineExplosion").DeepCopy();
+                MineExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary/MineExplosion").DeepCopy();
                 MineExplosionVFX[index].LoadContent(contentManager);
                 MineExplosionVFX[index].Initialise();
             }
 
             for (int index = 0; index < SuperMineExplosionVFX.Length; index++)
             {
-                SuperMineExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary\SuperMineExplosion").DeepCopy();
+                SuperMineExplosionVFX[index] = contentManager.Load<ParticleEffect>(@"EffectLibrary/SuperMineExplosion").DeepCopy();
                 SuperMineExplosionVFX[index].LoadContent(contentManager);
                 SuperMineExplosionVFX[index].Initialise();
             }
 
             for (int index = 0; index < PowerUpVFX.Length; index++)
             {
-                PowerUpVFX[index] = contentManager.Load<ParticleEffect>("EffectLibrary\\PowerUp").DeepCopy();
+                PowerUpVFX[index] = contentManager.Load<ParticleEffect>("EffectLibrary/PowerUp").DeepCopy();
                 PowerUpVFX[index].LoadContent(contentManager);
                 PowerUpVFX[index].Initialise();
             }
