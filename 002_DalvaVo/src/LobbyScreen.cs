@@ -342,13 +342,13 @@ namespace DalvaVo
                     {
                         // The session is passed so the colour choice can take other gamers'
                         // colours into account.
-                        data.ShipColor = Ship.GetNextUniqueColorIndex(data.ShipColor,
+                        data.ShipColor = BotShip.GetNextUniqueColorIndex(data.ShipColor,
                                                                        networkSession);
                         dataModified = true;
                     }
                     else if (input.ShipColorChangeDown)
                     {
-                        data.ShipColor = Ship.GetPreviousUniqueColorIndex(data.ShipColor,
+                        data.ShipColor = BotShip.GetPreviousUniqueColorIndex(data.ShipColor,
                                                                        networkSession);
                         dataModified = true;
                     }

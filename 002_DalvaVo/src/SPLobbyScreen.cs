@@ -385,12 +385,12 @@ namespace DalvaVo
                     {
                         // The colour helpers are given the session so they can pick a colour index
                         // that is unique among the gamers.
-                        data.ShipColor = Ship.GetNextUniqueColorIndex(data.ShipColor, networkSession);
+                        data.ShipColor = BotShip.GetNextUniqueColorIndex(data.ShipColor, networkSession);
                         updateData = true;
                     }
                     else if (input.ShipColorChangeDown)
                     {
-                        data.ShipColor = Ship.GetPreviousUniqueColorIndex(data.ShipColor, networkSession);
+                        data.ShipColor = BotShip.GetPreviousUniqueColorIndex(data.ShipColor, networkSession);
                         updateData = true;
                     }
 

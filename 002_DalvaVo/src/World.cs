@@ -1450,12 +1450,12 @@ namespace DalvaVo
                         PlayerData localPlayerData = gamer.Tag as PlayerData;
                         if (localPlayerData != null)
                         {
-                            if (Ship.HasUniqueColorIndex(gamer, networkSession) == false)
+                            if (BotShip.HasUniqueColorIndex(gamer, networkSession) == false)
                             {
                                 if (RandomMath.Random.Next(50) > 25)
-                                    localPlayerData.ShipColor = Ship.GetNextUniqueColorIndex(localPlayerData.ShipColor, networkSession);
+                                    localPlayerData.ShipColor = BotShip.GetNextUniqueColorIndex(localPlayerData.ShipColor, networkSession);
                                 else
-                                    localPlayerData.ShipColor = Ship.GetPreviousUniqueColorIndex(localPlayerData.ShipColor, networkSession);
+                                    localPlayerData.ShipColor = BotShip.GetPreviousUniqueColorIndex(localPlayerData.ShipColor, networkSession);
 
                                 packetWriter.Write((int)PacketTypes.PlayerData);
                                 localPlayerData.Serialize(packetWriter);
