@@ -424,7 +424,7 @@ namespace DalvaVo
                         if (networkSession.IsHost)
                         {
                             // Layout: packet type, play field index, then secondsAllowed.
-                            packetWriter.Write((int)PacketType.PlayFieldSelect);
+                            packetWriter.Write((int)World.PacketTypes.PlayField);
                             packetWriter.Write(WorldRules.currentPlayField);
                             packetWriter.Write(WorldRules.secondsAllowed);
                             networkSession.LocalGamers[0].SendData(packetWriter,

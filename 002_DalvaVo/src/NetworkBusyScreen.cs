@@ -77,7 +77,7 @@ namespace DalvaVo
                                                           (int)(textSize.Y + sweepSize.Y) + vPad * 2);
 
             // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = Color.White * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
 

@@ -422,7 +422,7 @@ namespace DalvaVo
                     if (updateData)
                     {
                         // Send a request to sync the ship data
-                        packetWriter.Write((int)PacketType.PlayerData);
+                        packetWriter.Write((int)World.PacketTypes.PlayerData);
                         data.Serialize(packetWriter);
                         networkSession.LocalGamers[0].SendData(packetWriter, SendDataOptions.ReliableInOrder);
                     }
@@ -452,7 +452,7 @@ namespace DalvaVo
                     if (updateField || (WorldRules.LobbyScreeenFrameCounter % 10) == 0) //send the playfield on change, and again every tenth frame...
                     {
                         // Send the updated theme to all clients.
-                        packetWriter.Write((int)PacketType.PlayField);
+                        packetWriter.Write((int)World.PacketTypes.PlayField);
                         packetWriter.Write(WorldRules.currentPlayField);
 
                         networkSession.LocalGamers[0].SendData(packetWriter, SendDataOptions.ReliableInOrder);
@@ -811,7 +811,7 @@ namespace DalvaVo
                 if (playerData != null)
                 {
                     // Send an acccept packet
-                    packetWriter.Write((int)PacketType.PlayerData);
+                    packetWriter.Write((int)World.PacketTypes.PlayerData);
                     playerData.Serialize(packetWriter);
                     networkSession.LocalGamers[0].SendData(packetWriter, SendDataOptions.ReliableInOrder, e.Gamer);
                 }

@@ -207,7 +207,7 @@ namespace DalvaVo
             Viewport viewport = GraphicsDevice.Viewport;
 
             DrawRectangle(new Rectangle(0, 0, viewport.Width, viewport.Height),
-                          new Color(0, 0, 0, (byte)alpha));
+                          new Color(0, 0, 0, alpha));
         }
 
         /// <summary>
