@@ -41,8 +41,8 @@ namespace DalvaVo
             for (int ship = 0; ship < WorldRules.ShipNames.Length; ship++)
                 Add(AchievementType.Ships, Math.Max(ship - 1, 0) * 3, "New Ship: " + WorldRules.ShipNames[ship]);
 
-            for (int arena = 0; arena < SPLobbyScreen.playFieldNames.Length; arena++)
-                Add(AchievementType.Arenas, Math.Max(arena - 1, 0) * 5, "New Arena: " + SPLobbyScreen.playFieldNames[arena]);
+            for (int arena = 0; arena < WorldRules.levelIconTextures.Length; arena++)
+                Add(AchievementType.Arenas, Math.Max(arena - 1, 0) * 5, "Arena " + (arena + 1) + " Unlocked");
 
             for (int rank = 0; rank < 10; rank++)
                 Add(AchievementType.Rank, rank * 3, "Promoted To Level " + rank);

@@ -99,7 +99,7 @@ namespace DalvaVo
                 return;
             }
 
-            int count = (type == AchievementType.Ships) ? WorldRules.ShipNames.Length : SPLobbyScreen.playFields.Length;
+            int count = (type == AchievementType.Ships) ? WorldRules.ShipNames.Length : WorldRules.levelIconTextures.Length;
 
             while (DalvaVo._achievementManager.CountUnlockedItems(type) < count)
                 DalvaVo._achievementManager.RegisterEvent(type);

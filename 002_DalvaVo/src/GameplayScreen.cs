@@ -97,7 +97,7 @@ namespace DalvaVo
         {
             if (input.MenuCancel && !world.GameWon)
             {
-                MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen("Game Paused\nQuit the game?");
+                MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen("Quit the game?");
                 confirmQuitMessageBox.Accepted += ConfirmQuitMessageBoxAccepted;
                 ScreenManager.AddScreen(confirmQuitMessageBox);
             }
