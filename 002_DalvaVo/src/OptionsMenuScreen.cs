@@ -340,8 +340,8 @@ namespace DalvaVo
             else
                  musicVolume = MathHelper.Clamp(musicVolume + change, 0f, 1f); 
 
-            // WorldRules gets the new volume at once, so it takes effect before the screen closes.
-            WorldRules.MusicVolume = musicVolume;
+            // The music takes the new volume at once, before the screen closes.
+            AudioManager.SetMusicVolume(musicVolume);
             displayMusicVolume = (int) (musicVolume*10);
         }
 

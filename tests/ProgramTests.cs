@@ -1,0 +1,247 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DalvaVo;
+using Highscores2;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The game as the start command runs it, driven through its screens. The tests follow one
+    /// another in the order of their names, each from the main menu back to it.
+    /// </summary>
+    [Collection("Game")]
+    [TestCaseOrderer("Tests.ByNameOrderer", "Tests")]
+    public class ProgramTests
+    {
+        readonly GameFixture game;
+
+        public ProgramTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// From the splash, or from a menu opened over the main menu, to the main menu.
+        /// </summary>
+        MainMenuScreen MainMenu()
+        {
+            if (game.Focused() is SplashMenuScreen)
+            {
+                game.Press(Keys.Enter);
+                // The trailer plays over the main menu once.
+                game.WaitForFocus<VideoMessageBox>();
+                game.Press(Keys.Escape);
+            }
+            return game.WaitForFocus<MainMenuScreen>();
+        }
+
+        MainMenuScreen SignedInMainMenu()
+        {
+            MainMenuScreen menu = MainMenu();
+            if (Gamer.SignedInGamers.Count == 0)
+                game.Select("Sign In");
+            game.WaitFor(() => GameFixture.Entries(menu).Contains("Space Piranha Training"));
+            return menu;
+        }
+
+        [Fact]
+        public void T1_TheGameStartsOnTheSplashThenTheMainMenu()
+        {
+            Assert.IsType<BackgroundScreen>(game.FirstScreens[0]);
+            Assert.IsType<SplashMenuScreen>(game.FirstScreens[1]);
+
+            MainMenu();
+        }
+
+        [Fact]
+        public void T2_SigningInListsTheSignedInMenu()
+        {
+            MainMenuScreen menu = MainMenu();
+            if (Gamer.SignedInGamers.Count == 0)
+            {
+                game.WaitFor(() => GameFixture.Entries(menu).Contains("Sign In"));
+                Assert.Equal(new[] { "Sign In", "Exit" }, game.Get(() => GameFixture.Entries(menu).ToArray()));
+            }
+
+            SignedInMainMenu();
+
+            Assert.Equal(new[] { "Space Piranha Training", "XBOX LIVE Multiplayer", "Local Network Multiplayer", "Progress",
+                                 "Options", "Credits", "Briefing", "Get More", "Exit" },
+                         game.Get(() => GameFixture.Entries(menu).ToArray()));
+        }
+
+        [Fact]
+        public void T3_ATrainingMissionStartsFromTheLobbyAndEndsBackInIt()
+        {
+            SignedInMainMenu();
+            game.Select("Space Piranha Training");
+            SinglePlayMenuScreen singlePlay = game.WaitForFocus<SinglePlayMenuScreen>();
+            game.WaitFor(() => GameFixture.Entries(singlePlay).Contains("Play Now"));
+            game.Select("Play Now");
+            SPLobbyScreen lobby = game.WaitForFocus<SPLobbyScreen>();
+            game.WaitFor(() => GameFixture.Entries(lobby)[0].StartsWith("X-Begin"));
+            int missions = game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Missions));
+
+            game.Press(Keys.X);
+            game.WaitFor(() => game.Screens.GetScreens().OfType<GameplayScreen>().Any() && World.localShips[0] != null);
+            // The local player reaches the kills the mission asks for.
+            game.Do(() => World.localShips[0].Score = WorldRules.KillsRequired);
+
+            game.WaitFor(() => !game.Screens.GetScreens().OfType<GameplayScreen>().Any(), 15);
+            game.WaitForFocus<SPLobbyScreen>();
+            string gamertag = game.Get(() => Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag);
+            Assert.Equal(missions + 1, game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Missions)));
+            Assert.Contains(game.Get(() => Storage.Instance.QueryGamerProgress(gamertag, null, null, null, 20)),
+                            h => h.Note == "Missions" && h.Score == missions + 1);
+
+            game.Press(Keys.Escape);
+            game.WaitForFocus<MessageBoxScreen>();
+            game.Press(Keys.Enter);
+            game.WaitForFocus<SinglePlayMenuScreen>();
+            game.Press(Keys.Escape);
+            MainMenu();
+        }
+
+        [Fact]
+        public void T4_ASystemLinkSessionIsHostedAndItsLobbyStartsAGame()
+        {
+            SignedInMainMenu();
+            game.Select("Local Network Multiplayer");
+            LocalNetworkPlayMenuScreen network = game.WaitForFocus<LocalNetworkPlayMenuScreen>();
+            game.WaitFor(() => GameFixture.Entries(network).Contains("Host System Link Session"));
+            game.Select("Host System Link Session");
+            LobbyScreen lobby = game.WaitForFocus<LobbyScreen>();
+            game.WaitFor(() => GameFixture.Entries(lobby)[0] == "X-Ready");
+            Assert.Equal(Microsoft.Xna.Framework.Net.NetworkSessionType.SystemLink, game.Get(() => lobby.NetworkSession.SessionType));
+
+            game.Press(Keys.X);
+            game.WaitForFocus<GameplayScreen>();
+
+            // Quitting the game leaves the session and its lobby.
+            game.Press(Keys.Escape);
+            game.WaitForFocus<MessageBoxScreen>();
+            game.Press(Keys.Enter);
+            game.WaitForFocus<LocalNetworkPlayMenuScreen>();
+            Assert.Null(game.Get(() => lobby.NetworkSession));
+            game.Press(Keys.Escape);
+            MainMenu();
+        }
+
+        [Fact]
+        public void T5_TheTrialGateHoldsOnLiveMultiplayerAndGetMore()
+        {
+            SignedInMainMenu();
+            Assert.True(Guide.IsTrialMode);
+
+            game.Select("XBOX LIVE Multiplayer");
+            game.Get(() => 0);
+            Assert.IsType<MainMenuScreen>(game.Focused());
+            Assert.Empty(game.Get(() => game.Screens.GetScreens().OfType<LiveNetworkPlayMenuScreen>().ToArray()));
+
+            game.Select("Get More");
+            game.WaitForFocus<PurchaseScreenVideoMessageBox>();
+            game.Press(Keys.Escape);
+            MainMenu();
+
+            // The full game offers codes, and a code not made for this gamer unlocks nothing.
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                int ships = game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Ships));
+                game.Select("Get More");
+                game.WaitForFocus<GameCodesMenuScreen>();
+                game.Press(Keys.D0);
+                game.Press(Keys.B);
+                game.Select("Unlock All Ships");
+                game.WaitForFocus<MessageBoxScreen>();
+                Assert.Equal(ships, game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Ships)));
+                game.Press(Keys.Enter);
+                game.WaitForFocus<GameCodesMenuScreen>();
+                game.Press(Keys.Escape);
+                MainMenu();
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
+        }
+
+        [Fact]
+        public void T6_OptionsChangesTheVolumes()
+        {
+            SignedInMainMenu();
+            game.Select("Options");
+            OptionsMenuScreen options = game.WaitForFocus<OptionsMenuScreen>();
+            game.WaitFor(() => GameFixture.Entries(options).Count == 2);
+            float music = game.Get(() => WorldRules.MusicVolume);
+            float sfx = game.Get(() => WorldRules.SFXVolume);
+
+            game.Select(game.Get(() => GameFixture.Entries(options)[0]));
+            game.Select(game.Get(() => GameFixture.Entries(options)[1]));
+
+            // Each step is a tenth, and past full volume comes silence.
+            Assert.Equal(music >= 0.95f ? 0f : music + 0.1f, game.Get(() => WorldRules.MusicVolume), 3);
+            Assert.Equal(game.Get(() => WorldRules.MusicVolume), game.Get(() => MediaPlayer.Volume), 3);
+            Assert.Equal(sfx >= 0.95f ? 0f : sfx + 0.1f, game.Get(() => WorldRules.SFXVolume), 3);
+            game.Press(Keys.Escape);
+            MainMenu();
+        }
+
+        [Fact]
+        public void T7_TheProgressScreenShowsTheStoredRecords()
+        {
+            SignedInMainMenu();
+            string gamertag = game.Get(() => Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag);
+            game.Do(() =>
+            {
+                HighScoreScreen.AddProgressData(gamertag, 1, 42, 3, 7, 0, 0, 0);
+                Storage.Instance.StartSaving();
+                Storage.Instance.ClearLoaded();
+            });
+
+            game.Select("Progress");
+            HighScoreScreen progress = game.WaitForFocus<HighScoreScreen>();
+            FieldInfo texts = typeof(HighScoreScreen).GetField("hiscoreText", BindingFlags.NonPublic | BindingFlags.Instance);
+            game.WaitFor(() => ((List<Text>)texts.GetValue(progress)).Any(t => t.Str == "7/30"));
+            Assert.Contains(game.Get(() => ((List<Text>)texts.GetValue(progress)).ToArray()), t => t.Str == "42");
+
+            // B closes it once its four seconds of loading are over.
+            game.Press(Keys.B);
+            MainMenu();
+        }
+
+        [Fact]
+        public void T8_AnAchievementUnlocksAtItsCountAndIsKeptForTheGamer()
+        {
+            SignedInMainMenu();
+            AchievementManager achievements = DalvaVo.DalvaVo._achievementManager;
+            int ships = game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships));
+            int next = game.Get(() => achievements.GetNextAchievementValue(AchievementType.Ships));
+
+            game.Do(() =>
+            {
+                while (WorldRules.currentGamerProgress.ships < next - 1)
+                    achievements.RegisterEvent(AchievementType.Ships);
+            });
+            Assert.Equal(ships, game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships)));
+            game.Do(() => achievements.RegisterEvent(AchievementType.Ships));
+            Assert.Equal(ships + 1, game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships)));
+            game.WaitForFocus<InPlayMessageScreen>();
+
+            game.Do(() =>
+            {
+                SignedInGamer gamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+                achievements.SaveAchievementValues(gamer);
+                WorldRules.currentGamerProgress = new XBLIGProgress();
+                achievements.LoadAchievementValues(gamer);
+            });
+            Assert.Equal(ships + 1, game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships)));
+            MainMenu();
+        }
+    }
+}
