@@ -17,11 +17,17 @@ namespace DalvaVo
         }
 
         /// <summary>
-        /// True when the segment from start to end passes within radius of center. Point is the
-        /// point of the segment nearest to the center.
+        /// True when the segment from start to end enters the circle: it passes within radius of
+        /// center and starts outside it, so a ship's own circle never blocks its line of sight
+        /// (World.IsInLineOfSight tests every bot ship). Point is the point of the segment
+        /// nearest to the center.
         /// </summary>
         public static bool CircleLineCollide(Vector2 center, float radius, Vector2 start, Vector2 end, ref CircleLineCollisionResult result)
         {
+            if (Vector2.DistanceSquared(start, center) < radius * radius)
+            {
+                return false;
+            }
             Vector2 segment = end - start;
             float lengthSquared = segment.LengthSquared();
             float t = 0f;

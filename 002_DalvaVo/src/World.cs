@@ -779,7 +779,7 @@ namespace DalvaVo
 
 
                                 int deaths = playerData.Ship.Deaths;
-                                if (deaths >= highDeaths && networkSession.SessionType == NetworkSessionType.PlayerMatch)
+                                if (deaths >= highDeaths && networkSession.SessionType == NetworkSessionType.Local)
                                 {
                                     highDeaths = deaths;
                                 }
@@ -795,7 +795,7 @@ namespace DalvaVo
 
                             if (highScore >= WorldRules.KillsRequired && eventRegistered == false)
                             {
-                                if (networkSession.SessionType == NetworkSessionType.PlayerMatch)
+                                if (networkSession.SessionType == NetworkSessionType.Local)
                                 {
                                     eventRegistered = true;
 
