@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -10,8 +9,16 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Game")]
     public class ArenaTests
     {
+        readonly Game game;
+
+        public ArenaTests(GameFixture fixture)
+        {
+            game = fixture.Game;
+        }
+
         static int Area(IEnumerable<Rectangle> rectangles)
         {
             return rectangles.Sum(r => r.Width * r.Height);
@@ -21,39 +28,33 @@ namespace Tests
         public void EachArenaMapBuildsBarriersFreeSpaceAndAConnectedNavigationMesh()
         {
             Guide.ShowSignIn(1, false);
-            using (Game game = new Game())
+            NetworkSession session = NetworkSession.EndCreate(NetworkSession.BeginCreate(
+                NetworkSessionType.Local, Gamer.SignedInGamers, 2, 0, null, null, null));
+
+            foreach (string playField in SPLobbyScreen.playFields)
             {
-                GraphicsDeviceManager graphics = new GraphicsDeviceManager(game);
-                ((IGraphicsDeviceManager)graphics).CreateDevice();
-                game.Content.RootDirectory = Path.Combine(AppContext.BaseDirectory, "Content");
-                NetworkSession session = NetworkSession.EndCreate(NetworkSession.BeginCreate(
-                    NetworkSessionType.Local, Gamer.SignedInGamers, 2, 0, null, null, null));
+                World world = new World(game.GraphicsDevice, game.Content, session, playField);
+                world.buildArena(game.Content);
 
-                foreach (string playField in SPLobbyScreen.playFields)
-                {
-                    World world = new World(graphics.GraphicsDevice, game.Content, session, playField);
-                    world.buildArena(game.Content);
+                // Every tile of the map is either barrier or free space, and none is both.
+                List<Rectangle> barriers = CollisionManager.Barriers, free = CollisionManager.FreeSpaceRectangles;
+                Assert.NotEmpty(barriers);
+                Assert.NotEmpty(free);
+                Assert.Equal(World.dimensions.Width * World.dimensions.Height, Area(barriers) + Area(free));
+                Assert.DoesNotContain(barriers, b => free.Any(f => f.Intersects(b)));
 
-                    // Every tile of the map is either barrier or free space, and none is both.
-                    List<Rectangle> barriers = CollisionManager.Barriers, free = CollisionManager.FreeSpaceRectangles;
-                    Assert.NotEmpty(barriers);
-                    Assert.NotEmpty(free);
-                    Assert.Equal(World.dimensions.Width * World.dimensions.Height, Area(barriers) + Area(free));
-                    Assert.DoesNotContain(barriers, b => free.Any(f => f.Intersects(b)));
-
-                    // One mesh node per free rectangle, within WorldRules.PlannedPaths, all reachable
-                    // from the first.
-                    IList<MeshNode> nodes = world.NavigationMesh.Meshes;
-                    Assert.Equal(free.Count, nodes.Count);
-                    Assert.True(nodes.Count <= WorldRules.PlannedPaths.GetLength(0), playField);
-                    HashSet<MeshNode> reached = new HashSet<MeshNode> { nodes[0] };
-                    Queue<MeshNode> open = new Queue<MeshNode>(reached);
-                    while (open.Count > 0)
-                        foreach (MeshNode next in open.Dequeue().Neighbors)
-                            if (reached.Add(next))
-                                open.Enqueue(next);
-                    Assert.True(nodes.Count == reached.Count, playField);
-                }
+                // One mesh node per free rectangle, within WorldRules.PlannedPaths, all reachable
+                // from the first.
+                IList<MeshNode> nodes = world.NavigationMesh.Meshes;
+                Assert.Equal(free.Count, nodes.Count);
+                Assert.True(nodes.Count <= WorldRules.PlannedPaths.GetLength(0), playField);
+                HashSet<MeshNode> reached = new HashSet<MeshNode> { nodes[0] };
+                Queue<MeshNode> open = new Queue<MeshNode>(reached);
+                while (open.Count > 0)
+                    foreach (MeshNode next in open.Dequeue().Neighbors)
+                        if (reached.Add(next))
+                            open.Enqueue(next);
+                Assert.True(nodes.Count == reached.Count, playField);
             }
         }
     }

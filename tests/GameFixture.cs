@@ -1,12 +1,15 @@
 using System;
 using Xunit;
 
+// The game keeps its state in statics (WorldRules, CollisionManager, the signed-in gamers), so
+// the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
     /// One real game for the tests that need a GraphicsDevice and the built content (under
-    /// Xvfb where there is no display). Tests that use it, or the game's static state, join the
-    /// "Game" collection, so they run one at a time.
+    /// Xvfb where there is no display): they join the "Game" collection.
     /// </summary>
     public class GameFixture : IDisposable
     {
