@@ -1,156 +1,84 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using DalvaVo;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-// One MonoGame Game per process, and Storage, XnaNetwork and the sessions are shared: the test
-// classes run one after another.
+// The game keeps its state in statics (WorldRules, CollisionManager, the signed-in gamers), so
+// the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
     /// <summary>
-    /// The game, running in its own thread as the start command runs it (needs a display:
-    /// xvfb-run). Tests act on it between frames, and press keys by handing the screen that has
-    /// the focus an InputState, as the ScreenManager does.
+    /// One real game for the tests that need a GraphicsDevice and the built content (under
+    /// Xvfb where there is no display): they join the "Game" collection. The game moves on only
+    /// when a test runs frames; tests press keys by handing the screen that has the focus an
+    /// InputState, as the ScreenManager does.
     /// </summary>
     public class GameFixture : IDisposable
     {
-        readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
-        readonly Thread thread;
-        Exception failure;
-
-        public DalvaVo.DalvaVo Game { get; private set; }
+        public global::DalvaVo.DalvaVo Game { get; private set; }
         public ScreenManager Screens { get; private set; }
 
         /// <summary>
-        /// The screens on the first frame drawn.
+        /// The screens after the first frame.
         /// </summary>
         public GameScreen[] FirstScreens { get; private set; }
-
-        class Driver : GameComponent
-        {
-            readonly GameFixture fixture;
-
-            public Driver(Game game, GameFixture fixture) : base(game) { this.fixture = fixture; }
-
-            public override void Update(GameTime gameTime)
-            {
-                Action action;
-                while (fixture.actions.TryDequeue(out action))
-                    action();
-            }
-        }
 
         public GameFixture()
         {
             StorageDevice.RootDirectory = Path.Combine(Path.GetTempPath(), "DalvaVoTests" + Environment.ProcessId);
-            ManualResetEventSlim started = new ManualResetEventSlim();
-            thread = new Thread(() =>
-            {
-                try
-                {
-                    Game = new DalvaVo.DalvaVo();
-                    Game.Components.Add(new Driver(Game, this));
-                    Game.Run();
-                }
-                catch (Exception e)
-                {
-                    failure = e;
-                    started.Set();
-                }
-            });
-            thread.Start();
-            actions.Enqueue(() =>
-            {
-                Screens = Game.Components.OfType<ScreenManager>().Single();
-                FirstScreens = Screens.GetScreens();
-                started.Set();
-            });
-            started.Wait(TimeSpan.FromSeconds(60));
-            Assert.Null(failure);
+            Game = new global::DalvaVo.DalvaVo();
+            Game.RunOneFrame();
+            Screens = Game.Components.OfType<ScreenManager>().Single();
+            FirstScreens = Screens.GetScreens();
         }
 
         /// <summary>
-        /// Runs f on the game's thread between two updates.
-        /// </summary>
-        public T Get<T>(Func<T> f)
-        {
-            T result = default(T);
-            Exception error = null;
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            actions.Enqueue(() =>
-            {
-                try { result = f(); }
-                catch (Exception e) { error = e; }
-                done.Set();
-            });
-            if (!done.Wait(TimeSpan.FromSeconds(30)))
-                throw new TimeoutException("The game stopped running." + failure);
-            if (error != null)
-                throw new TargetInvocationException(error);
-            return result;
-        }
-
-        public void Do(Action a)
-        {
-            Get(() => { a(); return 0; });
-        }
-
-        /// <summary>
-        /// Waits, frame by frame, until the condition holds.
+        /// Runs frames until the condition holds.
         /// </summary>
         public void WaitFor(Func<bool> condition, double seconds = 20)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!Get(condition))
+            while (!condition())
             {
                 if (DateTime.Now > end)
-                    throw new TimeoutException("Waited in vain; screens: " + string.Join(", ", Get(() => Screens.GetScreens().Select(s => s.GetType().Name))));
-                Thread.Sleep(20);
+                    throw new TimeoutException("Waited in vain; screens: " + string.Join(", ", Screens.GetScreens().Select(s => s.GetType().Name)));
+                Game.RunOneFrame();
             }
         }
 
         /// <summary>
         /// The screen that gets the input: the topmost one on or coming on.
         /// </summary>
-        GameScreen Top()
+        public GameScreen Focused()
         {
             return Screens.GetScreens().LastOrDefault(s =>
                 s.ScreenState == ScreenState.TransitionOn || s.ScreenState == ScreenState.Active);
         }
 
-        public GameScreen Focused()
-        {
-            return Get(Top);
-        }
-
         public T WaitForFocus<T>() where T : GameScreen
         {
-            WaitFor(() => Top() is T);
+            WaitFor(() => Focused() is T);
             return (T)Focused();
         }
 
+        /// <summary>
+        /// A key stroke, then a frame.
+        /// </summary>
         public void Press(Keys key)
         {
-            Do(() =>
-            {
-                InputState input = new InputState();
-                input.CurrentKeyboardState = new KeyboardState(key);
-                Top().HandleInput(input);
-            });
-            // A frame between two presses, as between two key strokes.
-            Get(() => 0);
+            InputState input = new InputState();
+            input.CurrentKeyboardState = new KeyboardState(key);
+            Focused().HandleInput(input);
+            Game.RunOneFrame();
         }
 
         public static IList<string> Entries(MenuScreen menu)
@@ -165,17 +93,16 @@ namespace Tests
         {
             MenuScreen menu = (MenuScreen)Focused();
             FieldInfo selected = typeof(MenuScreen).GetField("selectedEntry", BindingFlags.NonPublic | BindingFlags.Instance);
-            int target = Get(() => Entries(menu).IndexOf(entry));
-            Assert.True(target >= 0, entry + " is not in " + string.Join(", ", Get(() => Entries(menu).ToArray())));
-            while (Get(() => (int)selected.GetValue(menu)) != target)
-                Press(Get(() => (int)selected.GetValue(menu)) < target ? Keys.Down : Keys.Up);
+            int target = Entries(menu).IndexOf(entry);
+            Assert.True(target >= 0, entry + " is not in " + string.Join(", ", Entries(menu)));
+            while ((int)selected.GetValue(menu) != target)
+                Press((int)selected.GetValue(menu) < target ? Keys.Down : Keys.Up);
             Press(Keys.Enter);
         }
 
         public void Dispose()
         {
-            actions.Enqueue(() => Game.Exit());
-            thread.Join(TimeSpan.FromSeconds(30));
+            Game.Dispose();
         }
     }
 

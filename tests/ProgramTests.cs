@@ -65,14 +65,14 @@ namespace Tests
             if (Gamer.SignedInGamers.Count == 0)
             {
                 game.WaitFor(() => GameFixture.Entries(menu).Contains("Sign In"));
-                Assert.Equal(new[] { "Sign In", "Exit" }, game.Get(() => GameFixture.Entries(menu).ToArray()));
+                Assert.Equal(new[] { "Sign In", "Exit" }, GameFixture.Entries(menu).ToArray());
             }
 
             SignedInMainMenu();
 
             Assert.Equal(new[] { "Space Piranha Training", "XBOX LIVE Multiplayer", "Local Network Multiplayer", "Progress",
                                  "Options", "Credits", "Briefing", "Get More", "Exit" },
-                         game.Get(() => GameFixture.Entries(menu).ToArray()));
+                         GameFixture.Entries(menu).ToArray());
         }
 
         [Fact]
@@ -85,18 +85,18 @@ namespace Tests
             game.Select("Play Now");
             SPLobbyScreen lobby = game.WaitForFocus<SPLobbyScreen>();
             game.WaitFor(() => GameFixture.Entries(lobby)[0].StartsWith("X-Begin"));
-            int missions = game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Missions));
+            int missions = DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Missions);
 
             game.Press(Keys.X);
             game.WaitFor(() => game.Screens.GetScreens().OfType<GameplayScreen>().Any() && World.localShips[0] != null);
             // The local player reaches the kills the mission asks for.
-            game.Do(() => World.localShips[0].Score = WorldRules.KillsRequired);
+            World.localShips[0].Score = WorldRules.KillsRequired;
 
             game.WaitFor(() => !game.Screens.GetScreens().OfType<GameplayScreen>().Any(), 15);
             game.WaitForFocus<SPLobbyScreen>();
-            string gamertag = game.Get(() => Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag);
-            Assert.Equal(missions + 1, game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Missions)));
-            Assert.Contains(game.Get(() => Storage.Instance.QueryGamerProgress(gamertag, null, null, null, 20)),
+            string gamertag = Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag;
+            Assert.Equal(missions + 1, DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Missions));
+            Assert.Contains(Storage.Instance.QueryGamerProgress(gamertag, null, null, null, 20),
                             h => h.Note == "Missions" && h.Score == missions + 1);
 
             game.Press(Keys.Escape);
@@ -117,7 +117,7 @@ namespace Tests
             game.Select("Host System Link Session");
             LobbyScreen lobby = game.WaitForFocus<LobbyScreen>();
             game.WaitFor(() => GameFixture.Entries(lobby)[0] == "X-Ready");
-            Assert.Equal(Microsoft.Xna.Framework.Net.NetworkSessionType.SystemLink, game.Get(() => lobby.NetworkSession.SessionType));
+            Assert.Equal(Microsoft.Xna.Framework.Net.NetworkSessionType.SystemLink, lobby.NetworkSession.SessionType);
 
             game.Press(Keys.X);
             game.WaitForFocus<GameplayScreen>();
@@ -127,7 +127,7 @@ namespace Tests
             game.WaitForFocus<MessageBoxScreen>();
             game.Press(Keys.Enter);
             game.WaitForFocus<LocalNetworkPlayMenuScreen>();
-            Assert.Null(game.Get(() => lobby.NetworkSession));
+            Assert.Null(lobby.NetworkSession);
             game.Press(Keys.Escape);
             MainMenu();
         }
@@ -139,9 +139,8 @@ namespace Tests
             Assert.True(Guide.IsTrialMode);
 
             game.Select("XBOX LIVE Multiplayer");
-            game.Get(() => 0);
             Assert.IsType<MainMenuScreen>(game.Focused());
-            Assert.Empty(game.Get(() => game.Screens.GetScreens().OfType<LiveNetworkPlayMenuScreen>().ToArray()));
+            Assert.Empty(game.Screens.GetScreens().OfType<LiveNetworkPlayMenuScreen>().ToArray());
 
             game.Select("Get More");
             game.WaitForFocus<PurchaseScreenVideoMessageBox>();
@@ -152,14 +151,14 @@ namespace Tests
             Guide.SimulateTrialMode = false;
             try
             {
-                int ships = game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Ships));
+                int ships = DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Ships);
                 game.Select("Get More");
                 game.WaitForFocus<GameCodesMenuScreen>();
                 game.Press(Keys.D0);
                 game.Press(Keys.B);
                 game.Select("Unlock All Ships");
                 game.WaitForFocus<MessageBoxScreen>();
-                Assert.Equal(ships, game.Get(() => DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Ships)));
+                Assert.Equal(ships, DalvaVo.DalvaVo._achievementManager.CountUnlockedItems(AchievementType.Ships));
                 game.Press(Keys.Enter);
                 game.WaitForFocus<GameCodesMenuScreen>();
                 game.Press(Keys.Escape);
@@ -178,16 +177,16 @@ namespace Tests
             game.Select("Options");
             OptionsMenuScreen options = game.WaitForFocus<OptionsMenuScreen>();
             game.WaitFor(() => GameFixture.Entries(options).Count == 2);
-            float music = game.Get(() => WorldRules.MusicVolume);
-            float sfx = game.Get(() => WorldRules.SFXVolume);
+            float music = WorldRules.MusicVolume;
+            float sfx = WorldRules.SFXVolume;
 
-            game.Select(game.Get(() => GameFixture.Entries(options)[0]));
-            game.Select(game.Get(() => GameFixture.Entries(options)[1]));
+            game.Select(GameFixture.Entries(options)[0]);
+            game.Select(GameFixture.Entries(options)[1]);
 
             // Each step is a tenth, and past full volume comes silence.
-            Assert.Equal(music >= 0.95f ? 0f : music + 0.1f, game.Get(() => WorldRules.MusicVolume), 3);
-            Assert.Equal(game.Get(() => WorldRules.MusicVolume), game.Get(() => MediaPlayer.Volume), 3);
-            Assert.Equal(sfx >= 0.95f ? 0f : sfx + 0.1f, game.Get(() => WorldRules.SFXVolume), 3);
+            Assert.Equal(music >= 0.95f ? 0f : music + 0.1f, WorldRules.MusicVolume, 3);
+            Assert.Equal(WorldRules.MusicVolume, MediaPlayer.Volume, 3);
+            Assert.Equal(sfx >= 0.95f ? 0f : sfx + 0.1f, WorldRules.SFXVolume, 3);
             game.Press(Keys.Escape);
             MainMenu();
         }
@@ -196,19 +195,16 @@ namespace Tests
         public void T7_TheProgressScreenShowsTheStoredRecords()
         {
             SignedInMainMenu();
-            string gamertag = game.Get(() => Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag);
-            game.Do(() =>
-            {
-                HighScoreScreen.AddProgressData(gamertag, 1, 42, 3, 7, 0, 0, 0);
-                Storage.Instance.StartSaving();
-                Storage.Instance.ClearLoaded();
-            });
+            string gamertag = Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag;
+            HighScoreScreen.AddProgressData(gamertag, 1, 42, 3, 7, 0, 0, 0);
+            Storage.Instance.StartSaving();
+            Storage.Instance.ClearLoaded();
 
             game.Select("Progress");
             HighScoreScreen progress = game.WaitForFocus<HighScoreScreen>();
             FieldInfo texts = typeof(HighScoreScreen).GetField("hiscoreText", BindingFlags.NonPublic | BindingFlags.Instance);
             game.WaitFor(() => ((List<Text>)texts.GetValue(progress)).Any(t => t.Str == "7/30"));
-            Assert.Contains(game.Get(() => ((List<Text>)texts.GetValue(progress)).ToArray()), t => t.Str == "42");
+            Assert.Contains(((List<Text>)texts.GetValue(progress)).ToArray(), t => t.Str == "42");
 
             // B closes it once its four seconds of loading are over.
             game.Press(Keys.B);
@@ -220,27 +216,21 @@ namespace Tests
         {
             SignedInMainMenu();
             AchievementManager achievements = DalvaVo.DalvaVo._achievementManager;
-            int ships = game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships));
-            int next = game.Get(() => achievements.GetNextAchievementValue(AchievementType.Ships));
+            int ships = achievements.CountUnlockedItems(AchievementType.Ships);
+            int next = achievements.GetNextAchievementValue(AchievementType.Ships);
 
-            game.Do(() =>
-            {
-                while (WorldRules.currentGamerProgress.ships < next - 1)
-                    achievements.RegisterEvent(AchievementType.Ships);
-            });
-            Assert.Equal(ships, game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships)));
-            game.Do(() => achievements.RegisterEvent(AchievementType.Ships));
-            Assert.Equal(ships + 1, game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships)));
+            while (WorldRules.currentGamerProgress.ships < next - 1)
+                achievements.RegisterEvent(AchievementType.Ships);
+            Assert.Equal(ships, achievements.CountUnlockedItems(AchievementType.Ships));
+            achievements.RegisterEvent(AchievementType.Ships);
+            Assert.Equal(ships + 1, achievements.CountUnlockedItems(AchievementType.Ships));
             game.WaitForFocus<InPlayMessageScreen>();
 
-            game.Do(() =>
-            {
-                SignedInGamer gamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
-                achievements.SaveAchievementValues(gamer);
-                WorldRules.currentGamerProgress = new XBLIGProgress();
-                achievements.LoadAchievementValues(gamer);
-            });
-            Assert.Equal(ships + 1, game.Get(() => achievements.CountUnlockedItems(AchievementType.Ships)));
+            SignedInGamer gamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+            achievements.SaveAchievementValues(gamer);
+            WorldRules.currentGamerProgress = new XBLIGProgress();
+            achievements.LoadAchievementValues(gamer);
+            Assert.Equal(ships + 1, achievements.CountUnlockedItems(AchievementType.Ships));
             MainMenu();
         }
     }
