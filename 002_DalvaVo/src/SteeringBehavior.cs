@@ -212,9 +212,9 @@ namespace DalvaVo
                 // push is sideways only.
                 steeringForce = dist - Vector2.Dot(dist, initial) * initial;
 
-                // If the obstacle lies straight ahead this component is zero and normalizing gives
-                // NaN.
-                steeringForce.Normalize();
+                // With the obstacle straight ahead there is no side to push to.
+                if (steeringForce != Vector2.Zero)
+                    steeringForce.Normalize();
                 steeringForce *= max_force;
                 if (fromShip)
                 {
