@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 
@@ -79,41 +80,61 @@ namespace DalvaVo
         }
 
         /// <summary>
-        /// Moves along each axis in turn. A projectile that would enter a barrier dies there; a
-        /// ship stops on that axis and anything else bounces back.
+        /// Moves the object by its velocity and pushes it back out of any barrier it then
+        /// overlaps. A projectile that meets a barrier dies there; a ship loses the part of its
+        /// velocity that goes into the barrier, so it slides along it, and anything else bounces.
+        /// A projectile at rest stays where it was laid.
         /// </summary>
         static void Move(GameplayObject gameplayObject, float elapsedTime)
         {
             Vector2 movement = gameplayObject.Velocity * elapsedTime;
-            if (movement == Vector2.Zero)
+            if (movement == Vector2.Zero && gameplayObject is Projectile)
             {
                 return;
             }
 
-            Vector2 position = gameplayObject.Position;
+            Vector2 position = gameplayObject.Position + movement;
             Vector2 velocity = gameplayObject.Velocity;
+            float radius = gameplayObject.Radius;
             bool blocked = false;
 
-            Vector2 next = new Vector2(position.X + movement.X, position.Y);
-            if (HitsBarrier(position, next, gameplayObject.Radius))
+            for (int i = 0; i < barriers.Count; i++)
             {
+                Rectangle barrier = barriers[i];
+                Vector2 nearest = new Vector2(MathHelper.Clamp(position.X, barrier.Left, barrier.Right),
+                                              MathHelper.Clamp(position.Y, barrier.Top, barrier.Bottom));
+                Vector2 away = position - nearest;
+                float distanceSquared = away.LengthSquared();
+                if (distanceSquared >= radius * radius)
+                {
+                    continue;
+                }
                 blocked = true;
-                velocity.X = (gameplayObject is Ship) ? 0f : -velocity.X;
-            }
-            else
-            {
-                position = next;
-            }
 
-            next = new Vector2(position.X, position.Y + movement.Y);
-            if (HitsBarrier(position, next, gameplayObject.Radius))
-            {
-                blocked = true;
-                velocity.Y = (gameplayObject is Ship) ? 0f : -velocity.Y;
-            }
-            else
-            {
-                position = next;
+                Vector2 normal;
+                float depth;
+                if (distanceSquared > 0f)
+                {
+                    float distance = (float)Math.Sqrt(distanceSquared);
+                    normal = away / distance;
+                    depth = radius - distance;
+                }
+                else
+                {
+                    // The center is inside: out through the nearest side.
+                    float left = position.X - barrier.Left, right = barrier.Right - position.X;
+                    float top = position.Y - barrier.Top, bottom = barrier.Bottom - position.Y;
+                    float side = Math.Min(Math.Min(left, right), Math.Min(top, bottom));
+                    normal = (side == left) ? -Vector2.UnitX : (side == right) ? Vector2.UnitX : (side == top) ? -Vector2.UnitY : Vector2.UnitY;
+                    depth = side + radius;
+                }
+                position += normal * depth;
+
+                float into = Vector2.Dot(velocity, normal);
+                if (into < 0f)
+                {
+                    velocity -= normal * (into * ((gameplayObject is Ship) ? 1f : 2f));
+                }
             }
 
             if (blocked && gameplayObject is Projectile)
@@ -123,25 +144,6 @@ namespace DalvaVo
             }
             gameplayObject.Position = position;
             gameplayObject.Velocity = velocity;
-        }
-
-        /// <summary>
-        /// True when moving from one point to the next takes the circle into a barrier, or
-        /// deeper into one it already overlaps.
-        /// </summary>
-        static bool HitsBarrier(Vector2 from, Vector2 to, float radius)
-        {
-            float radiusSquared = radius * radius;
-            for (int i = 0; i < barriers.Count; i++)
-            {
-                float distanceSquared = CollisionMath.DistanceSquaredToRectangle(to, barriers[i]);
-                if (distanceSquared < radiusSquared &&
-                    distanceSquared < CollisionMath.DistanceSquaredToRectangle(from, barriers[i]))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         /// <summary>

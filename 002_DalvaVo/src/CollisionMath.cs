@@ -18,7 +18,8 @@ namespace DalvaVo
 
         /// <summary>
         /// True when the segment from start to end passes within radius of center. Point is the
-        /// point of the segment nearest to the center.
+        /// point of the segment nearest to the center. A circle centered on the segment, as that
+        /// of the object a line of sight starts from, does not count.
         /// </summary>
         public static bool CircleLineCollide(Vector2 center, float radius, Vector2 start, Vector2 end, ref CircleLineCollisionResult result)
         {
@@ -30,7 +31,8 @@ namespace DalvaVo
                 t = MathHelper.Clamp(Vector2.Dot(center - start, segment) / lengthSquared, 0f, 1f);
             }
             Vector2 nearest = start + segment * t;
-            if (Vector2.DistanceSquared(nearest, center) > radius * radius)
+            float distanceSquared = Vector2.DistanceSquared(nearest, center);
+            if (distanceSquared == 0f || distanceSquared > radius * radius)
             {
                 return false;
             }
@@ -98,17 +100,9 @@ namespace DalvaVo
         /// </summary>
         public static bool CircleRectangleCollide(Vector2 center, float radius, Rectangle rectangle)
         {
-            return DistanceSquaredToRectangle(center, rectangle) < radius * radius;
-        }
-
-        /// <summary>
-        /// The squared distance from a point to the nearest point of a rectangle, zero inside it.
-        /// </summary>
-        public static float DistanceSquaredToRectangle(Vector2 point, Rectangle rectangle)
-        {
-            Vector2 nearest = new Vector2(MathHelper.Clamp(point.X, rectangle.Left, rectangle.Right),
-                                          MathHelper.Clamp(point.Y, rectangle.Top, rectangle.Bottom));
-            return Vector2.DistanceSquared(point, nearest);
+            Vector2 nearest = new Vector2(MathHelper.Clamp(center.X, rectangle.Left, rectangle.Right),
+                                          MathHelper.Clamp(center.Y, rectangle.Top, rectangle.Bottom));
+            return Vector2.DistanceSquared(center, nearest) < radius * radius;
         }
     }
 }

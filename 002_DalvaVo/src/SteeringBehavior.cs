@@ -212,9 +212,9 @@ namespace DalvaVo
                 // push is sideways only.
                 steeringForce = dist - Vector2.Dot(dist, initial) * initial;
 
-                // If the obstacle lies straight ahead this component is zero and normalizing gives
-                // NaN.
-                steeringForce.Normalize();
+                // An obstacle straight ahead leaves no sideways component, and so no push.
+                if (steeringForce != Vector2.Zero)
+                    steeringForce.Normalize();
                 steeringForce *= max_force;
                 if (fromShip)
                 {
