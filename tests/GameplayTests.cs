@@ -12,20 +12,18 @@ namespace Tests
     /// CollisionManager moves everything and lets what meets touch. Everything stays far from the
     /// screen, so no particle effect is triggered.
     /// </summary>
-    [Collection("Arena")]
+    [Collection("Game")]
     public class GameplayTests
     {
         const float frame = 1f / 60f;
         static readonly Vector2 offScreen = new Vector2(5000, 5000);
 
-        public GameplayTests()
+        public GameplayTests(GameFixture fixture)
         {
             CollisionManager.Collection.Clear();
             CollisionManager.Barriers.Clear();
             CollisionManager.FreeSpaceRectangles.Clear();
-            Ship.fullSpeed[0] = 300;
-            Ship.rotationRadiansPerSecond[0] = 7;
-            Ship.shieldMaximum[0] = 100;
+            Ship.LoadContent(fixture.Game.Content);
         }
 
         static Ship NewShip(Vector2 position)
@@ -50,7 +48,7 @@ namespace Tests
                 shooter.Update(frame);
                 target.Update(frame);
                 CollisionManager.Update(frame);
-                if (!firstHitSeen && target.Shield < 100)
+                if (!firstHitSeen && target.Shield < Ship.shieldMaximum[0])
                 {
                     firstHitSeen = true;
                     Assert.Equal(25, target.Life);
@@ -163,7 +161,7 @@ namespace Tests
             ship.Shield = 0;
             Touch(ship, new HealthRestorePowerUp());
             Assert.Equal(Ship.LifeMaximum, ship.Life);
-            Assert.Equal(100, ship.Shield);
+            Assert.Equal(Ship.shieldMaximum[0], ship.Shield);
 
             ship.BaubleCount = 2;
             Touch(ship, new X2PowerUp());
