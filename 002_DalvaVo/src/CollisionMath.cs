@@ -104,17 +104,9 @@ namespace DalvaVo
         /// </summary>
         public static bool CircleRectangleCollide(Vector2 center, float radius, Rectangle rectangle)
         {
-            return DistanceSquaredToRectangle(center, rectangle) < radius * radius;
-        }
-
-        /// <summary>
-        /// The squared distance from a point to the nearest point of a rectangle, zero inside it.
-        /// </summary>
-        public static float DistanceSquaredToRectangle(Vector2 point, Rectangle rectangle)
-        {
-            Vector2 nearest = new Vector2(MathHelper.Clamp(point.X, rectangle.Left, rectangle.Right),
-                                          MathHelper.Clamp(point.Y, rectangle.Top, rectangle.Bottom));
-            return Vector2.DistanceSquared(point, nearest);
+            Vector2 nearest = new Vector2(MathHelper.Clamp(center.X, rectangle.Left, rectangle.Right),
+                                          MathHelper.Clamp(center.Y, rectangle.Top, rectangle.Bottom));
+            return Vector2.DistanceSquared(center, nearest) < radius * radius;
         }
     }
 }

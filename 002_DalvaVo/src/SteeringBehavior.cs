@@ -212,7 +212,7 @@ namespace DalvaVo
                 // push is sideways only.
                 steeringForce = dist - Vector2.Dot(dist, initial) * initial;
 
-                // With the obstacle straight ahead there is no side to push to.
+                // An obstacle straight ahead leaves no sideways component, and so no push.
                 if (steeringForce != Vector2.Zero)
                     steeringForce.Normalize();
                 steeringForce *= max_force;
