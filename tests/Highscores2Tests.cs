@@ -92,10 +92,10 @@ namespace Tests
         public void GamerProgressGivesTheNewestRecordOfEachNote()
         {
             Storage storage = Fresh();
-            storage.AddHighscore(Score("Ann", "Piranha", 3, days: 0, statistic: -1, note: "Missions"), false);
-            storage.AddHighscore(Score("Ann", "Piranha", 5, days: 2, statistic: -1, note: "Missions"), false);
-            storage.AddHighscore(Score("Ann", "Piranha", 40, days: 1, statistic: -1, note: "Kills"), false);
-            storage.AddHighscore(Score("Bob", "Piranha", 9, days: 3, statistic: -1, note: "Missions"), false);
+            storage.AddHighscore(Score("Ann", "CO-OP", 3, days: 0, statistic: -1, note: "Missions"), false);
+            storage.AddHighscore(Score("Ann", "CO-OP", 5, days: 2, statistic: -1, note: "Missions"), false);
+            storage.AddHighscore(Score("Ann", "CO-OP", 40, days: 1, statistic: -1, note: "Kills"), false);
+            storage.AddHighscore(Score("Bob", "CO-OP", 9, days: 3, statistic: -1, note: "Missions"), false);
 
             Highscore[] progress = storage.QueryGamerProgress("Ann", null, null, null, 20);
 

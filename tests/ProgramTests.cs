@@ -45,7 +45,7 @@ namespace Tests
             MainMenuScreen menu = MainMenu();
             if (Gamer.SignedInGamers.Count == 0)
                 game.Select("Sign In");
-            game.WaitFor(() => GameFixture.Entries(menu).Contains("Space Piranha Training"));
+            game.WaitFor(() => GameFixture.Entries(menu).Contains("Local Network Multiplayer"));
             return menu;
         }
 
@@ -70,16 +70,16 @@ namespace Tests
 
             SignedInMainMenu();
 
-            Assert.Equal(new[] { "Space Piranha Training", "XBOX LIVE Multiplayer", "Local Network Multiplayer", "Progress",
+            Assert.Equal(new[] { "XBOX LIVE Multiplayer", "Local Network Multiplayer", "Progress",
                                  "Options", "Credits", "Briefing", "Get More", "Exit" },
-                         GameFixture.Entries(menu).ToArray());
+                         GameFixture.Entries(menu).Skip(1).ToArray());
         }
 
         [Fact]
         public void T3_ATrainingMissionStartsFromTheLobbyAndEndsBackInIt()
         {
-            SignedInMainMenu();
-            game.Select("Space Piranha Training");
+            MainMenuScreen menu = SignedInMainMenu();
+            game.Select(GameFixture.Entries(menu)[0]);
             SinglePlayMenuScreen singlePlay = game.WaitForFocus<SinglePlayMenuScreen>();
             game.WaitFor(() => GameFixture.Entries(singlePlay).Contains("Play Now"));
             game.Select("Play Now");

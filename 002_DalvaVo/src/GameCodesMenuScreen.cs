@@ -14,7 +14,7 @@ namespace DalvaVo
     {
         #region Fields
 
-        private const string developerSecret = "SpacePiranhaGameCodes";
+        private const string developerSecret = "GameCodes";
 
         /// <summary>
         /// What a code can unlock, in the order of the menu entries after the code entry.
