@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using ProjectMercury;
 
 namespace DalvaVo
 {
@@ -108,6 +109,19 @@ namespace DalvaVo
             int height = sourceRectangle.HasValue ? sourceRectangle.Value.Height : sprite.Height;
             spriteBatch.Draw(sprite, position, sourceRectangle, color, fixedRotation,
                 new Vector2(width / 2f, height / 2f), scale * 2f * radius / width, SpriteEffects.None, 0f);
+        }
+
+        /// <summary>
+        /// Triggers the next free effect of a pool of WorldRules at the object, when it is on
+        /// screen and the pool has one left this frame.
+        /// </summary>
+        protected void TriggerPooledEffect(ParticleEffect[] pool, ref int firedThisFrame)
+        {
+            if (WorldRules.IsOnScreen(Position) && firedThisFrame < pool.Length)
+            {
+                pool[firedThisFrame].Trigger(Position);
+                firedThisFrame++;
+            }
         }
 
         #endregion

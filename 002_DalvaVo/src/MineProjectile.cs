@@ -70,11 +70,7 @@ namespace DalvaVo
             {
                 AudioManager.PlaySoundEffect("explosion_large", this.Position);
 
-                if (WorldRules.IsOnScreen(Position) && WorldRules.MineExplosionVFXFiredThisFrame < WorldRules.MineExplosionVFX.Length)
-                {
-                    WorldRules.MineExplosionVFX[WorldRules.MineExplosionVFXFiredThisFrame].Trigger(Position);
-                    WorldRules.MineExplosionVFXFiredThisFrame++;
-                }
+                TriggerPooledEffect(WorldRules.MineExplosionVFX, ref WorldRules.MineExplosionVFXFiredThisFrame);
             }
             base.Die(source, cleanupOnly);
         }

@@ -62,11 +62,7 @@ namespace DalvaVo
             {
                 Collect(ship);
                 AudioManager.PlaySoundEffect("pickup", Position);
-                if (WorldRules.IsOnScreen(Position) && WorldRules.PowerUpVFXFiredThisFrame < WorldRules.PowerUpVFX.Length)
-                {
-                    WorldRules.PowerUpVFX[WorldRules.PowerUpVFXFiredThisFrame].Trigger(Position);
-                    WorldRules.PowerUpVFXFiredThisFrame++;
-                }
+                TriggerPooledEffect(WorldRules.PowerUpVFX, ref WorldRules.PowerUpVFXFiredThisFrame);
                 Die(ship, false);
             }
             return false;

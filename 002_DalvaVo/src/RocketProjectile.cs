@@ -56,11 +56,7 @@ namespace DalvaVo
         {
             base.Draw(elapsedTime, spriteBatch, texture, null, this.owner.Color);
 
-            if (WorldRules.IsOnScreen(Position) && WorldRules.RocketVFXFiredThisFrame < WorldRules.RocketVFX.Length)
-            {
-                WorldRules.RocketVFX[WorldRules.RocketVFXFiredThisFrame].Trigger(Position);
-                WorldRules.RocketVFXFiredThisFrame++;
-            }
+            TriggerPooledEffect(WorldRules.RocketVFX, ref WorldRules.RocketVFXFiredThisFrame);
         }
 
         public override void Die(GameplayObject source, bool cleanupOnly)
@@ -69,11 +65,7 @@ namespace DalvaVo
             {
                 AudioManager.PlaySoundEffect("explosion_large", this.Position);
 
-                if (WorldRules.IsOnScreen(Position) && WorldRules.RocketExplosionVFXFiredThisFrame < WorldRules.RocketExplosionVFX.Length)
-                {
-                    WorldRules.RocketExplosionVFX[WorldRules.RocketExplosionVFXFiredThisFrame].Trigger(Position);
-                    WorldRules.RocketExplosionVFXFiredThisFrame++;
-                }
+                TriggerPooledEffect(WorldRules.RocketExplosionVFX, ref WorldRules.RocketExplosionVFXFiredThisFrame);
             }
             base.Die(source, cleanupOnly);
         }

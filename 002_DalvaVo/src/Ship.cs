@@ -323,11 +323,7 @@ namespace DalvaVo
                     RespawnTimer = respawnTime;
 
                     AudioManager.PlaySoundEffect("explosion_large", Position);
-                    if (WorldRules.IsOnScreen(Position) && WorldRules.RocketExplosionVFXFiredThisFrame < WorldRules.RocketExplosionVFX.Length)
-                    {
-                        WorldRules.RocketExplosionVFX[WorldRules.RocketExplosionVFXFiredThisFrame].Trigger(Position);
-                        WorldRules.RocketExplosionVFXFiredThisFrame++;
-                    }
+                    TriggerPooledEffect(WorldRules.RocketExplosionVFX, ref WorldRules.RocketExplosionVFXFiredThisFrame);
                 }
                 for (int i = 0; i < projectiles.Count; i++)
                 {
