@@ -2,6 +2,8 @@
 // build does not implement: it plays a Video for the clip's length, then reports Stopped.
 // Declared in the game's namespace DalvaVo, like Video. The State is MonoGame's MediaState.
 using System.Diagnostics;
+using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 
@@ -12,6 +14,7 @@ namespace DalvaVo
         private Video video;
         private Stopwatch clock = new Stopwatch();
         private MediaState state = MediaState.Stopped;
+        private Texture2D frame;
 
         public MediaState State
         {
@@ -37,12 +40,18 @@ namespace DalvaVo
         }
 
         /// <summary>
-        /// The clip has no pictures, and content loading hands the stand-in no graphics device to
-        /// make a frame with, so there is no frame: null, which both video screens check for.
+        /// The clip has no pictures: a blank black frame, made on the running game's graphics
+        /// device (MonoGame keeps the running game in its internal Game.Instance).
         /// </summary>
         public Texture2D GetTexture()
         {
-            return null;
+            if (frame == null)
+            {
+                Game game = (Game)typeof(Game).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                frame = new Texture2D(game.GraphicsDevice, 1, 1);
+                frame.SetData(new[] { Color.Black });
+            }
+            return frame;
         }
     }
 }
