@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
@@ -132,6 +133,20 @@ namespace Tests
             Vector2 subGoal = planner.GetSubGoal();
             Assert.NotEqual(goal, subGoal);
             Assert.True(world.IsInLineOfSight(bot.Position, subGoal));
+
+            // Following a path past its second node leaves the shared planned path whole.
+            Vector2 farGoal = new Vector2(1000, 1000);
+            planner.SetGoal(farGoal);
+            List<MeshNode> shared = WorldRules.PlannedPaths[
+                world.NavigationMesh.FindEnclosingMeshNode(bot.Position).Index,
+                world.NavigationMesh.FindEnclosingMeshNode(farGoal).Index];
+            int nodes = shared.Count;
+            for (int i = 1; i < 3; i++)
+            {
+                bot.Position = (shared[i].Polygon.Points[0] + shared[i].Polygon.Points[2]) / 2;
+                planner.GetSubGoal();
+            }
+            Assert.Equal(nodes, shared.Count);
 
             planner.SetGoal(new Vector2(16, 16));
             Assert.False(planner.IsGoalDefined);

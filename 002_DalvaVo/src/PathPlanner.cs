@@ -137,9 +137,9 @@ namespace DalvaVo
 
             if (goalMeshNode != entityMeshNode)
             {
-                // This reads the shared list directly, and GetSubGoal removes entries from it in
-                // place.
+                // A copy of the shared list, since GetSubGoal removes entries from it in place.
                 plannedPath = WorldRules.PlannedPaths[entityMeshNode, goalMeshNode];
+                if (plannedPath != null) plannedPath = new List<MeshNode>(plannedPath);
                 if (plannedPath == null  )
                 {
                     CancelGoal();
