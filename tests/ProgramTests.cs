@@ -89,6 +89,15 @@ namespace Tests
 
             game.Press(Keys.X);
             game.WaitFor(() => game.Screens.GetScreens().OfType<GameplayScreen>().Any() && World.localShips[0] != null);
+            // The mission stands still while the quit box is up, and goes on when it is cancelled.
+            game.Press(Keys.Escape);
+            game.WaitForFocus<MessageBoxScreen>();
+            int seconds = WorldRules.secondsRemaining;
+            System.DateTime later = System.DateTime.Now.AddSeconds(1.5);
+            game.WaitFor(() => System.DateTime.Now > later);
+            Assert.Equal(seconds, WorldRules.secondsRemaining);
+            game.Press(Keys.Escape);
+            game.WaitFor(() => WorldRules.secondsRemaining < seconds);
             // The local player reaches the kills the mission asks for.
             World.localShips[0].Score = WorldRules.KillsRequired;
 

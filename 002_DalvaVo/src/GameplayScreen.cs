@@ -22,6 +22,11 @@ namespace DalvaVo
         bool resultRecorded;
 
         /// <summary>
+        /// The quit box is up: a single-player mission stands still; a network game runs on.
+        /// </summary>
+        bool quitBoxShown;
+
+        /// <summary>
         /// Runs from the end of the game until the screen hands back to the lobby.
         /// </summary>
         Timer endTimer = new Timer();
@@ -71,6 +76,8 @@ namespace DalvaVo
 
             // The lobby beneath updates the session; the world runs here, paused for the local
             // player while a popup has the focus.
+            if (quitBoxShown && networkSession.SessionType == NetworkSessionType.Local)
+                return;
             if (!world.GameWon)
                 world.updateTimer(gameTime);
             world.Update((float)gameTime.ElapsedGameTime.TotalSeconds, !IsActive);
@@ -91,7 +98,7 @@ namespace DalvaVo
         }
 
         /// <summary>
-        /// Escape or Back asks whether to leave the game.
+        /// Escape or Back asks whether to leave the game, pausing a single-player mission.
         /// </summary>
         public override void HandleInput(InputState input)
         {
@@ -99,7 +106,9 @@ namespace DalvaVo
             {
                 MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen("Quit the game?");
                 confirmQuitMessageBox.Accepted += ConfirmQuitMessageBoxAccepted;
+                confirmQuitMessageBox.Cancelled += (sender, e) => quitBoxShown = false;
                 ScreenManager.AddScreen(confirmQuitMessageBox);
+                quitBoxShown = true;
             }
         }
 
