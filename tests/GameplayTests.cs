@@ -93,6 +93,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AMineLetsABaublePassAndGoesOffUnderAShip()
+        {
+            Ship layer = NewShip(offScreen);
+            MineProjectile mine = new MineProjectile(layer, Vector2.UnitX);
+            mine.Initialize();
+            mine.Position = offScreen + new Vector2(300, 0);
+            Bauble bauble = new Bauble(20);
+            bauble.Initialize();
+            bauble.Position = offScreen + new Vector2(300, -60);
+            bauble.Velocity = new Vector2(0, 300);
+            for (int i = 0; i < 30; i++)
+                CollisionManager.Update(frame);
+            Assert.True(mine.Active);
+
+            Ship target = NewShip(offScreen + new Vector2(300, 60));
+            target.Velocity = new Vector2(0, -300);
+            for (int i = 0; i < 30 && mine.Active; i++)
+                CollisionManager.Update(frame);
+            Assert.False(mine.Active);
+            Assert.True(target.Shield < Ship.shieldMaximum[0]);
+        }
+
+        [Fact]
         public void SpawnPointsKeepClearOfBarriersAndObjects()
         {
             CollisionManager.FreeSpaceRectangles.Add(new Rectangle(0, 0, 400, 200));

@@ -50,6 +50,14 @@ namespace DalvaVo
             texture = null;
         }
 
+        /// <summary>
+        /// Only a ship sets the mine off; anything else passes over it.
+        /// </summary>
+        public override bool Touch(GameplayObject target)
+        {
+            return (target is Ship) ? base.Touch(target) : false;
+        }
+
         public override void Update(float elapsedTime)
         {
             base.Update(elapsedTime);
