@@ -128,6 +128,17 @@ namespace Tests
             game.WaitFor(() => GameFixture.Entries(lobby)[0] == "X-Ready");
             Assert.Equal(Microsoft.Xna.Framework.Net.NetworkSessionType.SystemLink, lobby.NetworkSession.SessionType);
 
+            // The top scorer wins, and the lobby takes over again.
+            game.Press(Keys.X);
+            game.WaitFor(() => game.Focused() is GameplayScreen && World.localShips[0] != null);
+            World.localShips[0].Score = WorldRules.KillsRequired;
+            game.WaitFor(() => game.Screens.GetScreens().OfType<InPlayMessageScreen>().Any());
+            Assert.Equal(Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag + " Wins",
+                         typeof(InPlayMessageScreen).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance)
+                             .GetValue(game.Screens.GetScreens().OfType<InPlayMessageScreen>().Last()));
+            game.WaitForFocus<LobbyScreen>();
+            game.WaitFor(() => GameFixture.Entries(lobby)[0] == "X-Ready");
+
             game.Press(Keys.X);
             game.WaitForFocus<GameplayScreen>();
 

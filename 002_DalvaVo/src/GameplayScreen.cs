@@ -140,9 +140,12 @@ namespace DalvaVo
             if (playerData == null || playerData.Ship == null)
                 return;
 
-            bool won = !world.GameLost;
-            ScreenManager.AddScreen(new InPlayMessageScreen(won ? "Mission Completed" : "Mission Failed",
-                                                            PopupScreenType.Mission, 0.2f, 3f));
+            string result = world.GameLost ? "Mission Failed" : "Mission Completed";
+            // A network game is won by its top scorer.
+            if (networkSession.SessionType != NetworkSessionType.Local && world.WinnerIndex >= 0 &&
+                world.WinnerIndex < networkSession.AllGamers.Count)
+                result = networkSession.AllGamers[world.WinnerIndex].Gamertag + " Wins";
+            ScreenManager.AddScreen(new InPlayMessageScreen(result, PopupScreenType.Mission, 0.2f, 3f));
 
             for (int i = 0; i < playerData.Ship.Score; i++)
                 DalvaVo._achievementManager.RegisterEvent(AchievementType.Kills);
