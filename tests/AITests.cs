@@ -173,6 +173,26 @@ namespace Tests
             Assert.True(bot.ShipInput.LeftStick.Y < -0.9f);
         }
 
+        [Fact]
+        public void ABotWithNowhereToGoBesideTheFallenPlayerKeepsStill()
+        {
+            World world = NewArena(1);
+            session.Update();
+            world.Update(0.01f, false);
+            ParkBaubles(world);
+            PlayerShip().Position = new Vector2(1050, 300);
+            PlayerShip().Die(null, true);
+            for (int i = 0; i < World.powerUps.Length; i++)
+                World.powerUps[i] = null;
+            BotShip bot = world.botShips[0];
+            bot.Position = new Vector2(1000, 300);
+            bot.Initialize();
+
+            bot.CaptureInput(0.01f, Vector2.Zero);
+
+            Assert.Equal(Vector2.Zero, bot.ShipInput.LeftStick);
+        }
+
         [Theory]
         [InlineData(1300, 300, true)]
         [InlineData(1000, 550, false)]

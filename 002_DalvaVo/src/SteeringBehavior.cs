@@ -95,9 +95,10 @@ namespace DalvaVo
 
             bool fromShip = false;
             float factor = 0;
-            // new direction is the new direction of movement
+            // new direction is the new direction of movement; with none there is nothing to avoid.
+            if (newDirection == Vector2.Zero)
+                return Vector2.Zero;
             Vector2 initial = newDirection;
-            // newDirection must be non-zero; normalizing a zero vector gives NaN.
             initial.Normalize();
 
             int inFront = 0;
