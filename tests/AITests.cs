@@ -153,33 +153,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ABotWithNoEnemyAboutMakesForThePowerUp()
+        public void ABotWithNoEnemyAboutKeepsStillThenMakesForAPowerUp()
         {
             World world = NewArena(1);
             session.Update();
             world.Update(0.01f, false);
             ParkBaubles(world);
-            PlayerShip().Position = new Vector2(1900, 1200);
-            PlayerShip().Die(null, true);
-            World.powerUps[0] = new DoubleLaserPowerUp();
-            World.powerUps[0].Position = new Vector2(1000, 200);
-            World.powerUps[0].Initialize();
-            BotShip bot = world.botShips[0];
-            bot.Position = new Vector2(1000, 300);
-            bot.Initialize();
-
-            bot.CaptureInput(0.01f, Vector2.Zero);
-
-            Assert.True(bot.ShipInput.LeftStick.Y < -0.9f);
-        }
-
-        [Fact]
-        public void ABotWithNowhereToGoBesideTheFallenPlayerKeepsStill()
-        {
-            World world = NewArena(1);
-            session.Update();
-            world.Update(0.01f, false);
-            ParkBaubles(world);
+            // The fallen player lies beside the bot.
             PlayerShip().Position = new Vector2(1050, 300);
             PlayerShip().Die(null, true);
             for (int i = 0; i < World.powerUps.Length; i++)
@@ -189,8 +169,14 @@ namespace Tests
             bot.Initialize();
 
             bot.CaptureInput(0.01f, Vector2.Zero);
-
             Assert.Equal(Vector2.Zero, bot.ShipInput.LeftStick);
+
+            PlayerShip().Position = new Vector2(1900, 1200);
+            World.powerUps[0] = new DoubleLaserPowerUp();
+            World.powerUps[0].Position = new Vector2(1000, 200);
+            World.powerUps[0].Initialize();
+            bot.CaptureInput(0.01f, Vector2.Zero);
+            Assert.True(bot.ShipInput.LeftStick.Y < -0.9f);
         }
 
         [Theory]
