@@ -87,6 +87,21 @@ namespace DalvaVo
         }
 
 
+        /// <summary>
+        /// Draws a header centred at the top of the screen; it slides up while the screen
+        /// transitions.
+        /// </summary>
+        protected void DrawHeader(Texture2D header)
+        {
+            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
+            Vector2 headerPosition = new Vector2((viewport.Width - header.Width) / 2f, viewport.Height * 0.045f - transitionOffset * 256);
+
+            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Draw(header, headerPosition, Color.White * (TransitionAlpha / 255f));
+            ScreenManager.SpriteBatch.End();
+        }
+
         public override void Draw(GameTime gameTime)
         {
             // Define our viewport so we can use it to scale our sprites for any screen size

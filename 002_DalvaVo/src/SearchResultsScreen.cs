@@ -145,18 +145,7 @@ namespace DalvaVo
 
         public override void Draw(GameTime gameTime)
         {
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
-
-            // The header slides up while the screen transitions.
-            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
-            Vector2 titlePosition = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * 0.045f);
-            titlePosition.Y -= transitionOffset * 256;
-
-            ScreenManager.SpriteBatch.Begin();
-            ScreenManager.SpriteBatch.Draw(titleTexture, titlePosition, Color.White * (TransitionAlpha / 255f));
-            ScreenManager.SpriteBatch.End();
-
+            DrawHeader(titleTexture);
             base.Draw(gameTime);
         }
     }
