@@ -179,6 +179,40 @@ namespace Tests
             Assert.True(bot.ShipInput.LeftStick.Y < -0.9f);
         }
 
+        [Fact]
+        public void ABotTargetsTheNearestOtherShipNotItselfNorAnEmptySlot()
+        {
+            World world = NewArena(1);
+            session.Update();
+            world.Update(0.01f, false);
+            ParkBaubles(world);
+            BotShip bot = world.botShips[0];
+            bot.Position = new Vector2(1000, 300);
+            Ship near = PlayerShip();
+            near.Position = new Vector2(1300, 300);
+            Ship far = new Ship();
+            far.Position = new Vector2(1600, 300);
+            far.Initialize();
+            Ship[] ships = World.localShips;
+            World.localShips = new[] { null, bot, far, near };
+            try
+            {
+                AttackBehavior attack = new AttackBehavior(bot, world);
+                Assert.True(attack.CheckForVisibleEnemy());
+                Assert.Same(near, attack.VisibleEnemy);
+                Assert.True(attack.CheckForNearestEnemy());
+                Assert.Same(near, attack.NearestEnemy);
+                Assert.True(attack.CheckForVisibleEnemy2());
+                Assert.Same(near, attack.VisibleEnemy);
+                Assert.True(attack.CheckForNearestEnemy2());
+                Assert.Same(near, attack.NearestEnemy);
+            }
+            finally
+            {
+                World.localShips = ships;
+            }
+        }
+
         [Theory]
         [InlineData(1300, 300, true)]
         [InlineData(1000, 550, false)]

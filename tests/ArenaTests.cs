@@ -57,5 +57,24 @@ namespace Tests
                 Assert.True(nodes.Count == reached.Count, playField);
             }
         }
+
+        [Fact]
+        public void APolygonClosesOnItsFirstPointAndEqualsOnlyThePolygonOfItsPoints()
+        {
+            Polygon square = new Polygon(new Vector2(10, 10), new Vector2(12, 10), new Vector2(12, 12), new Vector2(10, 12));
+            Assert.Equal(4f, square.Area);
+            Assert.Equal(new Vector2(11, 11), square.Centroid);
+
+            Assert.True(square.IsPointOnLine(new Vector2(11, 0), Vector2.Zero, new Vector2(2, 0)));
+            Assert.False(square.IsPointOnLine(new Vector2(1, 5), Vector2.Zero, new Vector2(2, 0)));
+            Assert.False(square.IsPointOnLine(new Vector2(1, -5), Vector2.Zero, new Vector2(2, 0)));
+
+            Polygon sameSquare = new Polygon(new Vector2(12, 12), new Vector2(12, 10), new Vector2(10, 10), new Vector2(10, 12));
+            Polygon triangle = new Polygon(new Vector2(10, 10), new Vector2(10, 12), new Vector2(12, 12));
+            Assert.True(square.Equals(sameSquare));
+            Assert.Equal(square.GetHashCode(), sameSquare.GetHashCode());
+            Assert.False(triangle.Equals(square));
+            Assert.False(square.Equals(triangle));
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using DalvaVo;
@@ -18,8 +19,11 @@ namespace Tests
         const float frame = 1f / 60f;
         static readonly Vector2 offScreen = new Vector2(5000, 5000);
 
+        readonly Game game;
+
         public GameplayTests(GameFixture fixture)
         {
+            game = fixture.Game;
             CollisionManager.Collection.Clear();
             CollisionManager.Barriers.Clear();
             CollisionManager.FreeSpaceRectangles.Clear();
@@ -64,6 +68,24 @@ namespace Tests
             Assert.Equal(1, shooter.Score);
             Assert.Equal(1, target.Deaths);
             Assert.Equal(5, target.RespawnTimer);
+        }
+
+        [Fact]
+        public void LasersOnScreenTrailNoMoreEffectsAFrameThanThePoolHolds()
+        {
+            if (WorldRules.LaserVFX[0] == null)
+                WorldRules.LoadContent4LaserVFX(game.Content);
+            LaserProjectile.LoadContent(game.Content);
+            Ship ship = NewShip(World.LocalScreenPosition + new Vector2(640, 360));
+            SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+            WorldRules.LaserVFXFiredThisFrame = 0;
+
+            batch.Begin();
+            for (int i = 0; i <= WorldRules.LaserVFX.Length; i++)
+                new LaserProjectile(ship, Vector2.UnitX).Draw(frame, batch);
+            batch.End();
+
+            Assert.Equal(WorldRules.LaserVFX.Length, WorldRules.LaserVFXFiredThisFrame);
         }
 
         [Fact]

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using DalvaVo;
 using Highscores2;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
+using Microsoft.Xna.Framework.Net;
 using Xunit;
 
 namespace Tests
@@ -226,9 +229,13 @@ namespace Tests
             game.WaitFor(() => ((List<Text>)texts.GetValue(progress)).Any(t => t.Str == "7/30"));
             Assert.Contains(((List<Text>)texts.GetValue(progress)).ToArray(), t => t.Str == "42");
 
-            // B closes it once its four seconds of loading are over.
+            // B closes it once its four seconds of loading are over, and it is accepted once.
+            int accepted = 0;
+            progress.Accepted += (sender, e) => accepted++;
             game.Press(Keys.B);
             MainMenu();
+            game.WaitFor(() => !game.Screens.GetScreens().Contains(progress));
+            Assert.Equal(1, accepted);
         }
 
         [Fact]
@@ -251,7 +258,165 @@ namespace Tests
             WorldRules.currentGamerProgress = new XBLIGProgress();
             achievements.LoadAchievementValues(gamer);
             Assert.Equal(ships + 1, achievements.CountUnlockedItems(AchievementType.Ships));
+            MainMenuScreen menu = MainMenu();
+
+            // Everyone signs out, through the Guide; the next sign-in loads the stored progress.
+            int shipEvents = WorldRules.currentGamerProgress.ships;
+            ((IList<SignedInGamer>)typeof(ReadOnlyCollection<SignedInGamer>).GetProperty("Items", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(Gamer.SignedInGamers)).Clear();
+            game.WaitFor(() => GameFixture.Entries(menu).Contains("Sign In"));
+            WorldRules.currentGamerProgress = new XBLIGProgress();
+            SignedInMainMenu();
+            Assert.Equal(shipEvents, WorldRules.currentGamerProgress.ships);
+        }
+
+        [Fact]
+        public void T9_1_PromptsWaitForTheUserAndAVideoAskedToLoopPlaysOn()
+        {
+            SignedInMainMenu();
+            InPlayMessageScreen prompt = new InPlayMessageScreen("Ready?", false, "Accept", "Cancel");
+            game.Screens.AddScreen(prompt);
+            for (int i = 0; i < 10; i++)
+                game.Game.RunOneFrame();
+            Assert.Same(prompt, game.Focused());
+            game.Press(Keys.Enter);
             MainMenu();
+
+            // A box without an accept text draws no button for it.
+            game.Screens.AddScreen(new MessageBoxScreen("Ready?", false, "", "Cancel"));
+            game.Game.RunOneFrame();
+            game.Press(Keys.Escape);
+            MainMenu();
+
+            foreach (GameScreen box in new GameScreen[] { new VideoMessageBox("Briefing", "DanielsVVLBR", false, true),
+                                                          new PurchaseScreenVideoMessageBox("Offer", "PurchaseTrailer03", false, true) })
+            {
+                game.Screens.AddScreen(box);
+                box.GetType().GetField("video", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(box, new DalvaVo.Video { Duration = System.TimeSpan.FromMilliseconds(50) });
+                System.DateTime later = System.DateTime.Now.AddSeconds(0.3);
+                game.WaitFor(() => System.DateTime.Now > later);
+                DalvaVo.VideoPlayer player = (DalvaVo.VideoPlayer)box.GetType().GetField("vidPlayer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                Assert.Equal(MediaState.Playing, player.State);
+                game.Press(Keys.Escape);
+                MainMenu();
+            }
+        }
+
+        /// <summary>
+        /// A menu that replaces its entries with a shorter list, as the network menus do.
+        /// </summary>
+        class ShrinkingMenu : MenuScreen
+        {
+            public int Selected = -1;
+
+            public ShrinkingMenu()
+            {
+                MenuEntries.Add("One");
+                MenuEntries.Add("Two");
+                MenuEntries.Add("Three");
+            }
+
+            public void Shrink()
+            {
+                MenuEntries.Clear();
+                MenuEntries.Add("Only");
+            }
+
+            protected override void OnSelectEntry(int entryIndex)
+            {
+                Selected = entryIndex;
+            }
+
+            protected override void OnCancel()
+            {
+                ExitScreen();
+            }
+        }
+
+        [Fact]
+        public void T9_2_AMenuWhoseEntriesShrinkSelectsAnEntryItHolds()
+        {
+            MainMenu();
+            ShrinkingMenu menu = new ShrinkingMenu();
+            game.Screens.AddScreen(menu);
+            game.Press(Keys.Up);
+            menu.Shrink();
+            game.Press(Keys.Enter);
+            Assert.Equal(0, menu.Selected);
+            game.Press(Keys.Escape);
+            MainMenu();
+        }
+
+        [Fact]
+        public void T9_3_ALoadingScreenGivesWayToTheScreenItLoads()
+        {
+            MainMenu();
+            MainMenuScreen loaded = new MainMenuScreen();
+            LoadingScreen.Load(game.Screens, false, loaded);
+            game.WaitFor(() => game.Screens.GetScreens().Contains(loaded));
+            MainMenu();
+        }
+
+        /// <summary>
+        /// A session update that fails on the network leaves the lobby without its session: it
+        /// updates and draws on, until the session's end closes it.
+        /// </summary>
+        void LoseTheSession(GameScreen lobby)
+        {
+            FieldInfo field = lobby.GetType().GetField("networkSession", BindingFlags.NonPublic | BindingFlags.Instance);
+            NetworkSession session = (NetworkSession)field.GetValue(lobby);
+            field.SetValue(lobby, null);
+            game.Game.RunOneFrame();
+            session.Dispose();
+        }
+
+        [Fact]
+        public void T9_4_ALobbyThatLosesItsSessionGivesWayToItsMenu()
+        {
+            MainMenuScreen menu = SignedInMainMenu();
+            game.Select(GameFixture.Entries(menu)[0]);
+            SinglePlayMenuScreen singlePlay = game.WaitForFocus<SinglePlayMenuScreen>();
+            game.WaitFor(() => GameFixture.Entries(singlePlay).Contains("Play Now"));
+            game.Select("Play Now");
+            LoseTheSession(game.WaitForFocus<SPLobbyScreen>());
+            game.WaitForFocus<SinglePlayMenuScreen>();
+            game.Press(Keys.Escape);
+
+            SignedInMainMenu();
+            game.Select("Local Network Multiplayer");
+            LocalNetworkPlayMenuScreen network = game.WaitForFocus<LocalNetworkPlayMenuScreen>();
+            game.WaitFor(() => GameFixture.Entries(network).Contains("Host System Link Session"));
+            game.Select("Host System Link Session");
+            LoseTheSession(game.WaitForFocus<LobbyScreen>());
+            game.WaitForFocus<LocalNetworkPlayMenuScreen>();
+            game.Press(Keys.Escape);
+            MainMenu();
+        }
+
+        [Fact]
+        public void T9_5_AQuickMatchSearchThatFailsOnTheNetworkShowsAMessage()
+        {
+            SignedInMainMenu();
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                game.Select("XBOX LIVE Multiplayer");
+                LiveNetworkPlayMenuScreen live = game.WaitForFocus<LiveNetworkPlayMenuScreen>();
+                TaskCompletionSource<AvailableNetworkSessionCollection> search = new TaskCompletionSource<AvailableNetworkSessionCollection>();
+                search.SetException(new NetworkException("The network is down."));
+                typeof(LiveNetworkPlayMenuScreen).GetMethod("QuickMatchSearchCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(live, new object[] { null, new OperationCompletedEventArgs(search.Task) });
+                game.WaitForFocus<MessageBoxScreen>();
+                game.Press(Keys.Enter);
+                game.WaitForFocus<LiveNetworkPlayMenuScreen>();
+                game.Press(Keys.Escape);
+                MainMenu();
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
         }
     }
 }

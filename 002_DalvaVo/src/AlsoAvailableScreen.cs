@@ -156,9 +156,8 @@ namespace DalvaVo
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             Vector2 titlePosition = new Vector2((viewportSize.X) / 2, viewportSize.Y * 0.12f);   // Text Position
-            // Width is read before the switch below updates currentTitleTexture, so it uses the
-            // texture from the previous frame or from LoadContent.
-            Vector2 texturePosition = new Vector2((viewportSize.X - currentTitleTexture.Width) / 2, viewportSize.Y * 0.00f);
+            // Centred on the width of this page's texture, which the switch below draws.
+            Vector2 texturePosition = new Vector2((viewportSize.X - titleTexture[pageNumber].Width) / 2, viewportSize.Y * 0.00f);
 
             // Square the transition position so the texture eases in
             float transitionOffset = (float)Math.Pow(TransitionPosition, 2);

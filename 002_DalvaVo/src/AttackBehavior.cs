@@ -34,8 +34,7 @@ namespace DalvaVo
 
         public bool CheckForVisibleEnemy()
         {
-            // Ships are sorted farthest first, so FirstOrDefault picks the most distant active
-            // other ship, not the nearest one.
+            // Ships are sorted nearest first, so FirstOrDefault picks the nearest active other ship.
             var others = World.localShips
                 .Where(ship => ship != null)
                 .Select(ship => new
@@ -43,7 +42,7 @@ namespace DalvaVo
                     ship = ship,
                     distance = Vector2.DistanceSquared(ship.Position, this.shipOBJ.Position)
                 })
-                .OrderByDescending(a => a.distance)
+                .OrderBy(a => a.distance)
                 .Where(a => a.ship.Active && a.ship != this.shipOBJ)
                 .Select(a => a.ship);
 
@@ -69,20 +68,18 @@ namespace DalvaVo
         }
 
         /// <summary>
-        /// Linear scan for the closest ship. Every entry of World.localShips must be non-null,
-        /// since Position is read before any null check.
+        /// Linear scan for the closest other ship; empty slots and the own ship are skipped.
         /// </summary>
         public bool CheckForVisibleEnemy2()
         {
             float distance = 100000000000000.0f;
             float nearestDistance = distance;
-            // Starts at 0, so if no distance beats the initial value, index 0 is used even if it
-            // is the ship itself or inactive.
-            int nearestIndex = 0;
+            // Stays -1 when there is no other ship.
+            int nearestIndex = -1;
             for (int i = 0; i < World.localShips.Length; i++)
             {
-                // The own ship is not skipped; if it is listed, its distance of zero makes it the
-                // nearest.
+                if (World.localShips[i] == null || World.localShips[i] == this.shipOBJ)
+                    continue;
                 distance = Vector2.DistanceSquared(World.localShips[i].Position, this.shipOBJ.Position);
                 if (distance < nearestDistance)
                 {
@@ -91,7 +88,7 @@ namespace DalvaVo
                 }
             }
 
-            Ship nearestVisible = World.localShips[nearestIndex];
+            Ship nearestVisible = nearestIndex < 0 ? null : World.localShips[nearestIndex];
             float nearDist = 10000000000.0f;
             if (nearestVisible != null && nearestVisible.Active)
                 nearDist = Vector2.DistanceSquared(nearestVisible.Position, this.shipOBJ.Position);
@@ -110,8 +107,7 @@ namespace DalvaVo
         }
 
         /// <summary>
-        /// Same farthest-first ordering as CheckForVisibleEnemy, so "nearest" here is the most
-        /// distant active other ship.
+        /// Same nearest-first ordering as CheckForVisibleEnemy.
         /// </summary>
         public bool CheckForNearestEnemy()
         {
@@ -122,7 +118,7 @@ namespace DalvaVo
                     ship = ship,
                     distance = Vector2.DistanceSquared(ship.Position, this.shipOBJ.Position)
                 })
-                .OrderByDescending(a => a.distance)
+                .OrderBy(a => a.distance)
                 .Where(a => a.ship.Active && a.ship != this.shipOBJ)
                 .Select(a => new { ship = a.ship, distance = a.distance });
 
@@ -153,9 +149,11 @@ namespace DalvaVo
         {
             float distance = 100000000000000.0f;
             float nearestDistance = distance;
-            int nearestIndex = 0;
+            int nearestIndex = -1;
             for (int i = 0; i < World.localShips.Length; i++)
             {
+                if (World.localShips[i] == null || World.localShips[i] == this.shipOBJ)
+                    continue;
                 distance = Vector2.DistanceSquared(World.localShips[i].Position, this.shipOBJ.Position);
                 if (distance < nearestDistance)
                 {
@@ -164,7 +162,7 @@ namespace DalvaVo
                 }
             }
 
-            Ship nearest = World.localShips[nearestIndex];
+            Ship nearest = nearestIndex < 0 ? null : World.localShips[nearestIndex];
             if (nearest == null || !nearest.Active ||
                 nearest.WeaponIndex == 6 && nearest.Projectiles.Count == 0 || !this.shipOBJ.IsAttacking)
             {

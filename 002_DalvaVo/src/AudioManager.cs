@@ -164,13 +164,13 @@ namespace DalvaVo
         {
             float randTimeInSeconds = 0;
 
+            if (audioManager == null || soundList == null || tauntList == null) return 0;
             // This needs at least one TAUNT_ sound; if the bag is still empty after refilling, the
             // indexing below throws.
             if (tauntListCopy.Count < 1)
             {
                 FillTauntList();
             }
-            if (audioManager == null || soundList == null || tauntList == null) return 0;
             int nRand = rndGen.Next(0, tauntListCopy.Count);
             string tauntName = tauntListCopy[nRand];
             tauntListCopy.RemoveAt(nRand);
@@ -197,11 +197,11 @@ namespace DalvaVo
 
             // The current song stops before the next one loads.
             MediaPlayer.Stop();
+            if (audioManager == null || musicList == null) return;
             if (musicListCopy.Count < 1)
             {
                 FillMusicList();
             }
-            if (audioManager == null || musicList == null) return;
             int nRand = rndGen.Next(0, musicListCopy.Count);
             string musicName = musicListCopy[nRand];
             musicListCopy.RemoveAt(nRand);

@@ -91,6 +91,7 @@ namespace DalvaVo
                 Vector2 texturePosition = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * 0.015f);
 
                 ScreenManager.SpriteBatch.Begin();
+                ScreenManager.SpriteBatch.Draw(titleTexture, texturePosition, Color.White);
                 ScreenManager.SpriteBatch.End();
             }
         }

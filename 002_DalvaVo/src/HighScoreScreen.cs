@@ -167,7 +167,7 @@ namespace DalvaVo
                 if (AutoClose)
                     CloseScreen = true;
 
-                if (CloseScreen)
+                if (CloseScreen && !IsExiting)
                 {
                     // Accepted is raised before sharing stops and saving starts, so handlers still
                     // see the screen's state from before the close.
@@ -176,7 +176,7 @@ namespace DalvaVo
 
                     // Score sharing is stopped before the save is started, then the screen exits;
                     // this all runs once, on the frame where the timer has expired and a close was
-                    // requested.
+                    // requested: the exiting screen skips it on its later frames.
                     XnaNetwork.Instance.StopSharingScores();
                     Storage.Instance.StartSaving();
                     ExitScreen();

@@ -69,7 +69,7 @@ namespace DalvaVo
         Texture2D frameTexture;
         /// <summary>
         /// timerCounter and duration count HandleInput calls, not seconds. The screen exits once
-        /// timerCounter exceeds duration.
+        /// timerCounter exceeds duration; with no duration it waits for the user.
         /// </summary>
         int timerCounter = 0;
         int duration = 0;
@@ -195,7 +195,7 @@ namespace DalvaVo
             // This runs before the accept and cancel checks, so a call can both time out and raise
             // an event.
             timerCounter++; //timer action
-            if (timerCounter > duration) //hide timer
+            if (duration > 0 && timerCounter > duration) //hide timer
             {
                 ExitScreen();
             }
@@ -276,7 +276,7 @@ namespace DalvaVo
             // On a 1280x720 viewport the message centre is (640, 553).
             Vector2 centreScreen = new Vector2(viewport.Width / 2, (int)(viewport.Height / 1.3f));
 
-            Vector2 userSize = smallFont.MeasureString(userTextA);
+            Vector2 userSize = ScreenManager.Font.MeasureString(userTextA);
             Vector2 userPosition = (viewportSize - userSize) / 2;
             // The first prompt sits 1.5 line spacings below the message centre.
             userPosition.Y = centreScreen.Y + (ScreenManager.Font.LineSpacing * 1.5f);

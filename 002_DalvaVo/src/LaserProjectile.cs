@@ -82,13 +82,9 @@ namespace DalvaVo
 				{
 					float scale = 1f * (float)Owner.BaubleCount / 5f + 1f;
 					float rotation = (float)Math.Atan2( velocity.Y, velocity.X );
-					if ( WorldRules.IsOnScreen(Position) )
-					{
-						// Advancing the per-frame counter makes the next trigger this frame use
-						// the next effect slot.
-						WorldRules.LaserVFX[WorldRules.LaserVFXFiredThisFrame].Trigger(Position);
-						WorldRules.LaserVFXFiredThisFrame++;
-					}
+					// Advancing the per-frame counter makes the next trigger this frame use the
+					// next effect slot, while the pool has one left.
+					TriggerPooledEffect(WorldRules.LaserVFX, ref WorldRules.LaserVFXFiredThisFrame);
 				}
 			}
 			base.Initialize();
@@ -106,7 +102,8 @@ namespace DalvaVo
             base.Draw( elapsedTime, spriteBatch, texture[index], null, (this.owner != null) ? Color.DarkGray : Color.Gray);
 			base.Draw(elapsedTime, spriteBatch, texture[index], null, (this.owner != null) ? this.owner.Color : Color.White);
 
-            if (WorldRules.IsOnScreen(Position))
+            // The trail goes on each frame, while the pool has an effect left this frame.
+            if (WorldRules.IsOnScreen(Position) && WorldRules.LaserVFXFiredThisFrame < WorldRules.LaserVFX.Length)
             {
                 WorldRules.LaserVFX[WorldRules.LaserVFXFiredThisFrame].Trigger(Position, Owner.Color, (float)Math.Atan2(Velocity.Y, Velocity.X), 20f + (Owner.BaubleCount + 1) * 5f);
                 WorldRules.LaserVFXFiredThisFrame++;
@@ -118,11 +115,7 @@ namespace DalvaVo
 			// Only an active projectile triggers the hit effect, whether or not this is cleanup.
 			if ( active == true )
 			{
-				if ( WorldRules.IsOnScreen(Position) )
-				{
-					WorldRules.LaserExplosionVFX[WorldRules.LaserExplosionVFXFiredThisFrame].Trigger(Position);
-					WorldRules.LaserExplosionVFXFiredThisFrame++;
-				}
+				TriggerPooledEffect(WorldRules.LaserExplosionVFX, ref WorldRules.LaserExplosionVFXFiredThisFrame);
 			}
 			base.Die(source,cleanupOnly);
 		}

@@ -465,7 +465,7 @@ namespace DalvaVo
                     ScreenManager.AddScreen(failedMessageBox);
                 }
             }
-            catch (GamerPrivilegeException ex)
+            catch (Exception ex) when (ex is GamerPrivilegeException || ex is NetworkException)
             {
                 MessageBoxScreen failedMessageBox = new MessageBoxScreen(ex.Message);
                 failedMessageBox.Accepted += new EventHandler<EventArgs>(FailedMessageBox);

@@ -35,6 +35,11 @@ namespace DalvaVo
 
         GameScreen[] screensToLoad;
 
+        /// <summary>
+        /// The screens left once the others are gone: the kept ones and this one.
+        /// </summary>
+        int screensLeft = 4;
+
         Texture2D tagLineTexture;
         Texture2D sweepTexture;
         Texture2D BGTexture;
@@ -108,6 +113,7 @@ namespace DalvaVo
             LoadingScreen loadingScreen = new LoadingScreen(screenManager,
                                                             loadingIsSlow,
                                                             screensToLoad);
+            loadingScreen.screensLeft = 2;
 
             screenManager.AddScreen(loadingScreen);
         }
@@ -181,7 +187,7 @@ namespace DalvaVo
             // screens to be gone: in order for the transition to look good we must
             // have actually drawn a frame without them before we perform the load.
             if ((ScreenState == ScreenState.Active) &&
-                (ScreenManager.GetScreens().Length == 4))
+                (ScreenManager.GetScreens().Length == screensLeft))
             {
                 otherScreensAreGone = true;
             }

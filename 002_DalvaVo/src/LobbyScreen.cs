@@ -205,8 +205,7 @@ namespace DalvaVo
                     }
 
                     base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
-                    // Returning here skips the lobby status logic below, which reads
-                    // networkSession without checking it for null.
+                    // Returning here skips the lobby status logic below.
                     return;
                 }
                 else
@@ -216,7 +215,8 @@ namespace DalvaVo
                 }
             }
 
-            if (otherScreenHasFocus == false)
+            // A session that failed or ended during the update above is gone: no status to show.
+            if (otherScreenHasFocus == false && networkSession != null)
             {
                 // An arena is usable only if it is in the trial (when in trial mode) and its index
                 // is below the unlocked arena count. With 2 arenas unlocked, indices 0 and 1 pass
@@ -579,7 +579,7 @@ namespace DalvaVo
             ScreenManager.SpriteBatch.Draw(titleTexture, titlePosition,
                                                      new Color(fadeColor.R, fadeColor.G, fadeColor.B, TransitionAlpha));
 
-            if (networkSession.IsHost)
+            if (networkSession != null && networkSession.IsHost)
                 ScreenManager.SpriteBatch.Draw(hostTagLineTexture, tagLinePosition,
                                                      new Color(fadeColor.R, fadeColor.G, fadeColor.B, TransitionAlpha));
             else
@@ -642,8 +642,8 @@ namespace DalvaVo
                                 // that outlives this screen. A join clears the slot so a new
                                 // gamer's picture gets loaded.
                                 if (profilePicture[index] == null)
-                                    profilePicture[index] =
-                                        Texture2D.FromStream(ScreenManager.GraphicsDevice, profiles[index].GetGamerPicture());
+                                    using (System.IO.Stream picture = profiles[index].GetGamerPicture())
+                                        profilePicture[index] = Texture2D.FromStream(ScreenManager.GraphicsDevice, picture);
                             }
                         }
 
@@ -703,7 +703,7 @@ namespace DalvaVo
         {
             string msg = "Exit the lobby?";
 
-            if (networkSession.IsHost)
+            if (networkSession != null && networkSession.IsHost)
                 msg = "It is unusual for the HOST to exit the lobby \nAre you sure?";
 
             MessageBoxScreen confirmPauseMessageBox = new MessageBoxScreen(msg,
@@ -771,7 +771,10 @@ namespace DalvaVo
                     data.ShipVariation = (byte)(ii % 4);
                     data.ShipColor = (byte)ii;
                     if (profilePicture[ii] != null)
+                    {
+                        profilePicture[ii].Dispose();
                         profilePicture[ii] = null;
+                    }
                 }
             }
 

@@ -278,7 +278,10 @@ namespace DalvaVo
 
 				ScreenManager.AddScreen(busyScreen);
 			}
-			catch { }
+			catch
+			{
+				ScreenManager.AddScreen(new MessageBoxScreen("Failed joining the session."));
+			}
 			finally
 			{
 				// Runs whether or not the join started, so a pending invitation is consumed once
@@ -579,7 +582,7 @@ namespace DalvaVo
 				}
 
 			}
-			catch (GamerPrivilegeException ge)
+			catch (Exception ge) when (ge is GamerPrivilegeException || ge is NetworkException)
 			{
 				// there was a problem searching for the session
 				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(

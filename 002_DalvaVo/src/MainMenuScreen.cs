@@ -183,8 +183,8 @@ namespace DalvaVo
                                 signedInToLive = true;
                                 State = MainMenuState.SignedInLive;
                                 // wasSignedOut means achievement values are loaded once per
-                                // sign-in, not every frame. It is reset to true only when the
-                                // controlling player is missing from a non-empty signed-in list.
+                                // sign-in, not every frame. It is reset to true whenever the
+                                // controlling player is missing from the signed-in list.
                                 if (wasSignedOut)
                                 {
                                     DalvaVo._achievementManager.LoadAchievementValues(Gamer.SignedInGamers[WorldRules.controllingPlayer]);
@@ -214,7 +214,10 @@ namespace DalvaVo
                     }
                 }
                 else
+                {
                     State = MainMenuState.SignedOut;
+                    wasSignedOut = true;
+                }
             }
 
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
@@ -377,6 +380,7 @@ namespace DalvaVo
             }
             catch
             {
+                ScreenManager.AddScreen(new MessageBoxScreen("Failed joining the session."));
             }
             // The pending invite is cleared whether or not BeginJoinInvited threw, so the same
             // invite is not tried again. updateState forces the menu entries to be rebuilt on the

@@ -53,6 +53,10 @@ namespace DalvaVo
         {
             // Up and Down menu entry callers. Ignore all other input
             // Defined in an InputState class
+            // Entries may have been replaced by a shorter list: wrap as a move down would.
+            if (selectedEntry >= menuEntries.Count)
+                selectedEntry = 0;
+
             if (input.MenuUp)
             {
                 // Wraps to the last entry. With an empty list this leaves selectedEntry at -1.

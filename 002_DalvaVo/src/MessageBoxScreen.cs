@@ -232,7 +232,8 @@ namespace DalvaVo
 
             // The button glyph is drawn 25 px left of and 15 px above its option text, in plain
             // white that is not faded by the transition.
-            ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextA), 
+            if (userTextA.Length > 0)
+                ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextA), 
                                             new Vector2(smallTextPosition.X - 25, smallTextPosition.Y - 15), 
                                                  Color.White, 0f, Vector2.Zero, 0.7f, SpriteEffects.None, 0f);
 
@@ -240,8 +241,7 @@ namespace DalvaVo
             smallTextPosition.Y += ScreenManager.Font.LineSpacing + 15;
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, userTextB, smallTextPosition, color, 0, new Vector2(0, 0), scale, SpriteEffects.None, 0);
 
-            // An empty reject text skips its glyph, since getButtonCharacter needs a first
-            // character.
+            // An empty text skips its glyph, since getButtonCharacter needs a first character.
             if (userTextB.Length > 0)
                 ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextB),
                                             new Vector2(smallTextPosition.X - 25, smallTextPosition.Y - 15),

@@ -217,12 +217,13 @@ namespace DalvaVo
                             break;
 
                         case 5:
-                            // This reads the cached trialMode, not Guide.IsTrialMode, so the
-                            // action matches the entry that was built with the list. When slot 5
-                            // is neither offer nor invite, it holds "Exit", so it cancels.
+                            // This reads the cached trialMode and the entry itself, not Guide.IsTrialMode
+                            // or a later invite, so the action matches the entry that was built with
+                            // the list. When slot 5 is neither offer nor invite, it holds "Exit", so it
+                            // cancels.
                             if (trialMode == true)
                                 ShowOffer();
-                            else if (ScreenManager.invited != null)
+                            else if (MenuEntries[5] == "Join Invited Game")
                                 JoinInvitedGame();
                             else
                                 OnCancel();
@@ -307,6 +308,7 @@ namespace DalvaVo
             }
             catch
             {
+                ScreenManager.AddScreen(new MessageBoxScreen("Failed joining the session."));
             }
 
             // The invite is cleared whether or not the join started, so each invite is offered
@@ -536,7 +538,7 @@ namespace DalvaVo
                     ScreenManager.AddScreen(messageBox);
                 }
             }
-            catch (GamerPrivilegeException ex)
+            catch (Exception ex) when (ex is GamerPrivilegeException || ex is Microsoft.Xna.Framework.GamerServices.NetworkException)
             {
                 MessageBoxScreen messageBox = new MessageBoxScreen(ex.Message);
                 messageBox.Accepted += new EventHandler<EventArgs>(FailedMessageBox);

@@ -334,8 +334,9 @@ namespace DalvaVo
         private void ChangeMusicVolume(float change)
         {
             // Going above 1 wraps to 0 instead of clamping, so a single button can cycle through
-            // every level. From 1.0, the next press gives 0.
-            if (musicVolume + change > 1f)
+            // every level. From 1.0, the next press gives 0; the rounding lets ten steps of 0.1
+            // reach 1.
+            if (Math.Round(musicVolume + change, 3) > 1f)
                 musicVolume = 0f;
             else
                  musicVolume = MathHelper.Clamp(musicVolume + change, 0f, 1f); 
@@ -353,7 +354,7 @@ namespace DalvaVo
 
         private void ChangeSFXVolume(float change)
         {
-            if (sfxVolume + change > 1f)
+            if (Math.Round(sfxVolume + change, 3) > 1f)
                 sfxVolume = 0f;
             else
                  sfxVolume = MathHelper.Clamp(sfxVolume + change, 0f, 1f); 

@@ -223,9 +223,9 @@ namespace DalvaVo
 
                     Vector2 newSubGoal = nextToEntityMeshNode.Boundaries[indexOfEntityMeshNodeNeighbor].MidPoint;
 
-                    // remove nodes we already visisted
+                    // remove nodes we already visisted; the entity's own node stays first
                     if (indexOfEntityMeshNode>0)
-                        plannedPath.RemoveRange(0, indexOfEntityMeshNode + 1);
+                        plannedPath.RemoveRange(0, indexOfEntityMeshNode);
 
                     SubGoal = newSubGoal;
                     return SubGoal;

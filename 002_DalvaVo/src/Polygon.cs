@@ -42,11 +42,11 @@ namespace DalvaVo
         if (area.HasValue)
           return area.Value;
         area = 0f;
-        for (int i = 0; i < N-1; i++)
+        for (int i = 0; i < N; i++)
         {
-          Vector2 start = this[i], end = this[i + 1];
-          // This is the shoelace sum of cross products of consecutive vertices. For example,
-          // (0,0),(1,0),(1,1),(0,1) gives (0+1+1)/2 = 1.
+          Vector2 start = this[i], end = this[(i + 1) % N];
+          // This is the shoelace sum of cross products of consecutive vertices, the last with the
+          // first included. For example, (0,0),(1,0),(1,1),(0,1) gives (0+1+1+0)/2 = 1.
           area += (start.X * end.Y) - (end.X * start.Y);
         }
         area = area.Value / 2f;
@@ -63,9 +63,9 @@ namespace DalvaVo
       get
       {
         Vector2 c = Vector2.Zero;
-        for (int i = 0; i < N-1; i++)
+        for (int i = 0; i < N; i++)
         {
-          Vector2 start = this[i], end = this[i + 1];
+          Vector2 start = this[i], end = this[(i + 1) % N];
           float fact = ((start.X * end.Y) - (end.X * start.Y));
           c.X += (start.X + end.X) * fact;
           c.Y += (start.Y + end.Y) * fact;
@@ -181,8 +181,8 @@ namespace DalvaVo
       // example, P(0,0), Q(2,0), R(1,0) gives 2*0 - 0*1 = 0.
       float AB = (Q.X - P.X) * (R.Y - P.Y) - (Q.Y - P.Y) * (R.X - P.X);
 
-      // The signed value is compared with 0.1, not with its magnitude.
-      if (AB < 0.1)
+      // Its magnitude is compared with 0.1, whichever side of the line R lies on.
+      if (Math.Abs(AB) < 0.1)
         return true;
       return false;
     }
@@ -196,11 +196,12 @@ namespace DalvaVo
         return false;
 
       Polygon test = (Polygon)obj;
+      if (test.N != N)
+        return false;
 
       foreach (Vector2 point in Points)
       {
-        // Point order is ignored, and the other polygon may hold extra points and still compare
-        // equal.
+        // Point order is ignored; both polygons hold the same number of points.
         bool match = test.Points.Contains(point);
         if (!match)
           return false;
@@ -214,7 +215,8 @@ namespace DalvaVo
     /// </summary>
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      // Independent of point order, as Equals is.
+      return Points.Distinct().Aggregate(0, (hash, point) => hash ^ point.GetHashCode());
     }
 
     public Vector2 this[int index]

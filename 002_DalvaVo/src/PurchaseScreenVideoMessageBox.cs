@@ -91,7 +91,13 @@ namespace DalvaVo
             // The filename is looked up under the Videos content folder.
             video = content.Load<Video>("Videos/" + filename);
             vidPlayer = new VideoPlayer();
+            vidPlayer.IsLooping = IsLooping;
 
+        }
+
+        public override void UnloadContent()
+        {
+            vidPlayer.Dispose();
         }
 
         /// <summary>

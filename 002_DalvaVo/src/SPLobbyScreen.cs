@@ -254,7 +254,7 @@ namespace DalvaVo
                 
             }
 
-            if (!otherScreenHasFocus)
+            if (!otherScreenHasFocus && networkSession != null)
             {
                 // An arena is locked when trial mode excludes it, or when its index is past the
                 // last unlocked arena. For example, with 2 arenas unlocked only indices 0 and 1
@@ -587,7 +587,7 @@ namespace DalvaVo
 
             //Exact Zero alpha causes crash!
             ScreenManager.SpriteBatch.Draw(titleTexture, titlePosition, new Color(color.R, color.G, color.B, TransitionAlpha)); //Title image.
-            if (networkSession.IsHost)
+            if (networkSession != null && networkSession.IsHost)
             {
             }
             else
@@ -722,7 +722,7 @@ namespace DalvaVo
 
             // Exiting is confirmed through a message box, with a stronger warning when the host is
             // leaving.
-            if (networkSession.IsHost)
+            if (networkSession != null && networkSession.IsHost)
                 quitMessage = "It is unusual for the HOST to exit the lobby \nAre you sure?";
 
             MessageBoxScreen confirmExitGameMessageBox = new MessageBoxScreen(quitMessage, false);

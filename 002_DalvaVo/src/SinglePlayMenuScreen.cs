@@ -279,24 +279,24 @@ namespace DalvaVo
             // Create a list of local gamers.
             List<SignedInGamer> localGamers = new List<SignedInGamer>();
 
-            // Indexing SignedInGamers by a PlayerIndex gives null when that pad has no profile; a
-            // GamerPrivilegeException is thrown here so the catch below shows the permission
-            // message.
-            SignedInGamer gamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
-            if (gamer == null)
-                throw new GamerPrivilegeException();
-
-            localGamers.Add(gamer);
-
-            // Make sure we can create a session.
-            // NetworkSession.BeginCreate begins the asynchronous part of the
-            // network session creation process. This method takes parameters that
-            // define the type of session to create, the maximum number of
-            // local gamers, the maximum number of players, and the network session
-            // properties to use.
             IAsyncResult result;
             try
             {
+                // Indexing SignedInGamers by a PlayerIndex gives null when that pad has no profile; a
+                // GamerPrivilegeException is thrown here so the catch below shows the permission
+                // message.
+                SignedInGamer gamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+                if (gamer == null)
+                    throw new GamerPrivilegeException();
+
+                localGamers.Add(gamer);
+
+                // Make sure we can create a session.
+                // NetworkSession.BeginCreate begins the asynchronous part of the
+                // network session creation process. This method takes parameters that
+                // define the type of session to create, the maximum number of
+                // local gamers, the maximum number of players, and the network session
+                // properties to use.
                 // Only the controlling gamer is passed as a local player. One of the
                 // World.MaximumPlayers slots is reserved as private.
                 result = Net.NetworkSession.BeginCreate(sessionType,

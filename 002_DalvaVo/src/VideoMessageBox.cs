@@ -105,6 +105,7 @@ namespace DalvaVo
             // The filename is taken relative to the "Videos" content folder.
             video = content.Load<Video>("Videos/"+filename);
             vidPlayer = new VideoPlayer();
+            vidPlayer.IsLooping = IsLooping;
 
 
             spriteBatch = ScreenManager.SpriteBatch;
@@ -118,6 +119,11 @@ namespace DalvaVo
             // below the frame.
             textPosition = (viewportSize - textSize) / 2;
             textPosition.Y = 580;
+        }
+
+        public override void UnloadContent()
+        {
+            vidPlayer.Dispose();
         }
         #endregion
 

@@ -411,8 +411,9 @@ namespace DalvaVo
                 }
             }
 
-            int[] indexList = new int[500];
-            int[] tempIndexList = new int[500];
+            // One pair at most for each barrier, and one slot more for the loop below to read.
+            int[] indexList = new int[CollisionManager.Barriers.Count + 1];
+            int[] tempIndexList = new int[CollisionManager.Barriers.Count + 1];
             int pairCount = 0;
             foreach (Rectangle rect1 in CollisionManager.Barriers)
             {
@@ -455,8 +456,8 @@ namespace DalvaVo
                     CollisionManager.Barriers.RemoveAt(i);
             }
 
-            int[] indexFreeSpaceList = new int[500];
-            int[] tempIndexFreeSpaceList = new int[500];
+            int[] indexFreeSpaceList = new int[CollisionManager.FreeSpaceRectangles.Count + 1];
+            int[] tempIndexFreeSpaceList = new int[CollisionManager.FreeSpaceRectangles.Count + 1];
             pairCount = 0;
             foreach (Rectangle rect1 in CollisionManager.FreeSpaceRectangles)
             {

@@ -1,6 +1,8 @@
 // Stands in for XNA's VideoPlayer (Microsoft.Xna.Framework.Media), which MonoGame's DesktopGL
-// build does not implement: it plays a Video for the clip's length, then reports Stopped.
+// build does not implement: it plays a Video for the clip's length, then reports Stopped, or
+// starts the clip again when it loops.
 // Declared in the game's namespace DalvaVo, like Video. The State is MonoGame's MediaState.
+using System;
 using System.Diagnostics;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -9,7 +11,7 @@ using Microsoft.Xna.Framework.Media;
 
 namespace DalvaVo
 {
-    public class VideoPlayer
+    public class VideoPlayer : IDisposable
     {
         private Video video;
         private Stopwatch clock = new Stopwatch();
@@ -21,10 +23,17 @@ namespace DalvaVo
             get
             {
                 if (state == MediaState.Playing && clock.Elapsed >= video.Duration)
-                    Stop();
+                {
+                    if (IsLooping)
+                        clock.Restart();
+                    else
+                        Stop();
+                }
                 return state;
             }
         }
+
+        public bool IsLooping { get; set; }
 
         public void Play(Video video)
         {
@@ -52,6 +61,13 @@ namespace DalvaVo
                 frame.SetData(new[] { Color.Black });
             }
             return frame;
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            if (frame != null)
+                frame.Dispose();
         }
     }
 }
