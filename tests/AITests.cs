@@ -188,6 +188,7 @@ namespace Tests
             ParkBaubles(world);
             BotShip bot = world.botShips[0];
             bot.Position = new Vector2(1000, 300);
+            bot.Initialize();
             Ship near = PlayerShip();
             near.Position = new Vector2(1300, 300);
             Ship far = new Ship();
@@ -206,6 +207,10 @@ namespace Tests
                 Assert.Same(near, attack.VisibleEnemy);
                 Assert.True(attack.CheckForNearestEnemy2());
                 Assert.Same(near, attack.NearestEnemy);
+
+                // The bot's own steering passes over the empty slot too.
+                bot.CaptureInput(0.01f, Vector2.Zero);
+                Assert.True(Vector2.Dot(bot.ShipInput.LeftStick, near.Position - bot.Position) > 0);
             }
             finally
             {

@@ -156,7 +156,9 @@ namespace DalvaVo
             for (int i = 0; i < World.localShips.Length; i++)
             {
                 // Any local ship within 300 units, with both radii 150, counts, whatever its
-                // heading; this may include the steered ship itself.
+                // heading; this may include the steered ship itself. An empty slot is skipped.
+                if (World.localShips[i] == null)
+                    continue;
                 float factorr = CollisionMath.CircleCircleIntersectFactor(World.localShips[i].Position, slowing_distance, steeredShip.Position,slowing_distance);
 
                 if (factorr==0)
@@ -213,9 +215,12 @@ namespace DalvaVo
                 // push is sideways only.
                 steeringForce = dist - Vector2.Dot(dist, initial) * initial;
 
-                // An obstacle straight ahead leaves no sideways component, and so no push.
-                if (steeringForce != Vector2.Zero)
+                // An obstacle straight ahead leaves no sideways component, or only rounding noise
+                // with no side to it, and so no push.
+                if (steeringForce.LengthSquared() > 0.0001f)
                     steeringForce.Normalize();
+                else
+                    steeringForce = Vector2.Zero;
                 steeringForce *= max_force;
                 if (fromShip)
                 {
