@@ -54,7 +54,7 @@ namespace DalvaVo
                 nearDist = Vector2.DistanceSquared(nearestVisible.Position, this.shipOBJ.Position);
             // Rejects a candidate with weapon index 6 and no projectiles in flight, or one farther
             // than 500000 squared units (about 707 units).
-            if (nearestVisible == null || nearestVisible.WeaponIndex == 6 && nearestVisible.Projectiles.Count == 0 ||
+            if (nearestVisible == null || nearestVisible.WeaponIndex == (int)Weapon.WeaponID.Ghost && nearestVisible.Projectiles.Count == 0 ||
                 nearDist > 500000)
             {
                 VisibleEnemy = null;
@@ -93,7 +93,7 @@ namespace DalvaVo
             if (nearestVisible != null && nearestVisible.Active)
                 nearDist = Vector2.DistanceSquared(nearestVisible.Position, this.shipOBJ.Position);
             if (nearestVisible == null || !nearestVisible.Active ||
-                nearestVisible.WeaponIndex == 6 && nearestVisible.Projectiles.Count == 0 ||
+                nearestVisible.WeaponIndex == (int)Weapon.WeaponID.Ghost && nearestVisible.Projectiles.Count == 0 ||
                 nearDist > 500000 || !world.IsInLineOfSight(this.shipOBJ, nearestVisible))
             {
                 VisibleEnemy = null;
@@ -126,7 +126,7 @@ namespace DalvaVo
 
             // Any candidate with weapon index 6 is rejected here, even with projectiles in flight,
             // unlike the other checks.
-            if (nearest == null || nearest.ship.WeaponIndex == 6)
+            if (nearest == null || nearest.ship.WeaponIndex == (int)Weapon.WeaponID.Ghost)
             {
                 IsEnemyClose = false;
                 NearestEnemy = null;
@@ -164,7 +164,7 @@ namespace DalvaVo
 
             Ship nearest = nearestIndex < 0 ? null : World.localShips[nearestIndex];
             if (nearest == null || !nearest.Active ||
-                nearest.WeaponIndex == 6 && nearest.Projectiles.Count == 0 || !this.shipOBJ.IsAttacking)
+                nearest.WeaponIndex == (int)Weapon.WeaponID.Ghost && nearest.Projectiles.Count == 0 || !this.shipOBJ.IsAttacking)
             {
                 IsEnemyClose = false;
                 NearestEnemy = null;
