@@ -189,7 +189,6 @@ namespace DalvaVo
                 if (VisibleEnemy != null)
                 {
                     Vector2 victimPosition = VisibleEnemy.Position;
-                    Vector2 firenormal = victimPosition - shipOBJ.Position;
                     // Scatter bound grows with range: at 500 units ranny is 50, so each axis
                     // shifts by 0 to under 50 units, only positive.
                     int ranny = (int)((victimPosition - shipOBJ.Position).Length() / 10f);
