@@ -25,7 +25,7 @@ namespace DalvaVo
         /// Scans World.powerUps for the nearest active one and keeps its position in
         /// PowerUpLocation.
         /// </summary>
-        public bool CheckForPowerUps3()
+        public bool CheckForPowerUps()
         {
             float nearestDistance = float.MaxValue;
             PowerUpLocation = null;

@@ -79,7 +79,7 @@ namespace DalvaVo
       Vector2? goal = null;
 
       // find the nearest powerup
-      if (armor.CheckForPowerUps3())
+      if (armor.CheckForPowerUps())
       {
         // A power-up is the default destination; a nearby enemy below can still replace it.
         goal = armor.PowerUpLocation.Value;
