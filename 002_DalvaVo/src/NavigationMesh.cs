@@ -101,20 +101,20 @@ namespace DalvaVo
                     midpoint.X = (item.Polygon.Points[0].X + item.Polygon.Points[1].X + item.Polygon.Points[2].X + item.Polygon.Points[3].X) / 4.0f;
                     midpoint.Y = (item.Polygon.Points[0].Y + item.Polygon.Points[1].Y + item.Polygon.Points[2].Y + item.Polygon.Points[3].Y) / 4.0f;
       
-                    int b = 4;
-                    Vector2 a = Vector2.Zero;
-                    Vector2 bb = Vector2.Zero;
+                    int inset = 4;
+                    Vector2 offsetA = Vector2.Zero;
+                    Vector2 offsetB = Vector2.Zero;
                     // Pushes each boundary end 4 pixels toward the centroid so the lines of two
                     // neighboring nodes do not overlap.
-                    a.X = (midpoint.X > item.Boundaries[i].A.X) ? b : -b;
-                    a.Y = (midpoint.Y > item.Boundaries[i].A.Y) ? b : -b;
+                    offsetA.X = (midpoint.X > item.Boundaries[i].A.X) ? inset : -inset;
+                    offsetA.Y = (midpoint.Y > item.Boundaries[i].A.Y) ? inset : -inset;
                     
-                    bb.X = (midpoint.X > item.Boundaries[i].B.X) ? b : -b;
-                    bb.Y = (midpoint.Y > item.Boundaries[i].B.Y) ? b : -b;
+                    offsetB.X = (midpoint.X > item.Boundaries[i].B.X) ? inset : -inset;
+                    offsetB.Y = (midpoint.Y > item.Boundaries[i].B.Y) ? inset : -inset;
 
                     DrawLine(blankTexture, sb,
-                             item.Boundaries[i].A + a,
-                             item.Boundaries[i].B + bb, c);
+                             item.Boundaries[i].A + offsetA,
+                             item.Boundaries[i].B + offsetB, c);
                     sb.DrawString(font, "Nd:" + count + " Bd:" + item.Boundaries.Count + " Nbrs:" + item.Neighbors.Count, midpoint, c,0,Vector2.Zero, .5f, SpriteEffects.None, 0);
                 }
                 count++;
