@@ -159,9 +159,9 @@ namespace DalvaVo
                 // heading; this may include the steered ship itself. An empty slot is skipped.
                 if (World.localShips[i] == null)
                     continue;
-                float factorr = CollisionMath.CircleCircleIntersectFactor(World.localShips[i].Position, slowing_distance, steeredShip.Position,slowing_distance);
+                float overlap = CollisionMath.CircleCircleIntersectFactor(World.localShips[i].Position, slowing_distance, steeredShip.Position,slowing_distance);
 
-                if (factorr==0)
+                if (overlap==0)
                     continue;
 
                 float intersectionDistance = Vector2.DistanceSquared(World.localShips[i].Position, steeredShip.Position);
@@ -173,7 +173,7 @@ namespace DalvaVo
                     fromShip = true;
                     // The overlap factor is scaled by 1/40000 and later weakens the push away from
                     // ships.
-                    factor = factorr/(40000f);
+                    factor = overlap/(40000f);
                     inFront++;
                     closestIntersection = intersectionDistance;
                     closestIntersectionPoint = World.localShips[i].Position;
@@ -185,8 +185,8 @@ namespace DalvaVo
             // avoidance.
             foreach (var item in CollisionManager.Barriers)
             {
-                bool b = CollisionMath.RectangleLineCollide(item, steeredShip.Position, ahead, ref collResult);
-                if (!b)
+                bool hit = CollisionMath.RectangleLineCollide(item, steeredShip.Position, ahead, ref collResult);
+                if (!hit)
                     continue;
                 Vector2 intersect = collResult.Point;
 
