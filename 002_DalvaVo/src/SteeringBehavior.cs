@@ -208,7 +208,6 @@ namespace DalvaVo
             {
                 // Desde la nave pasando por el punto de colisión
                 Vector2 dist = this.steeredShip.Position - closestIntersectionPoint;
-                Vector2 vel = this.steeredShip.Velocity;
 
 
                 // Takes the part of the away vector that is at right angles to the heading, so the
