@@ -179,10 +179,10 @@ namespace DalvaVo
     {
       // This is twice the signed area of triangle P, Q, R, which is zero when R is collinear. For
       // example, P(0,0), Q(2,0), R(1,0) gives 2*0 - 0*1 = 0.
-      float AB = (Q.X - P.X) * (R.Y - P.Y) - (Q.Y - P.Y) * (R.X - P.X);
+      float twiceArea = (Q.X - P.X) * (R.Y - P.Y) - (Q.Y - P.Y) * (R.X - P.X);
 
       // Its magnitude is compared with 0.1, whichever side of the line R lies on.
-      if (Math.Abs(AB) < 0.1)
+      if (Math.Abs(twiceArea) < 0.1)
         return true;
       return false;
     }
