@@ -181,8 +181,8 @@ namespace DalvaVo
                 // s clip gives 2 + 350 / 1000 = 2.35.
                 TimeSpan timeInSeconds = soundList[tauntName].Duration;
                 int nSecs = timeInSeconds.Seconds;
-                int ndeciSecs = timeInSeconds.Milliseconds;
-                randTimeInSeconds = nSecs + ndeciSecs / 1000.0f;
+                int nMilliSecs = timeInSeconds.Milliseconds;
+                randTimeInSeconds = nSecs + nMilliSecs / 1000.0f;
             }
             // The radio buzz plays with every taunt, even when the taunt itself is not found.
             if (soundList.ContainsKey("RadioBuzz"))
