@@ -240,7 +240,7 @@ namespace DalvaVo
 
             // Keeps a four-byte slot ahead of the stick data. The packet reader constructor does
             // not read it.
-            packetWriter.Write((Int32)4); // used to be Int32 playerIndex
+            packetWriter.Write(4); // used to be Int32 playerIndex
 
             HalfVector2 temp = new HalfVector2(LeftStick);
             packetWriter.Write(temp.PackedValue);
