@@ -80,8 +80,6 @@ namespace DalvaVo
 			{
 				if ( WorldRules.ParticleEffectsEnabled )
 				{
-					float scale = 1f * (float)Owner.BaubleCount / 5f + 1f;
-					float rotation = (float)Math.Atan2( velocity.Y, velocity.X );
 					// Advancing the per-frame counter makes the next trigger this frame use the
 					// next effect slot, while the pool has one left.
 					TriggerPooledEffect(WorldRules.LaserVFX, ref WorldRules.LaserVFXFiredThisFrame);
