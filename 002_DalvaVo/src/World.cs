@@ -53,7 +53,7 @@ namespace DalvaVo
 
         public Bauble[] baubles = new Bauble[10];
         public BotShip[] botShips = new BotShip[WorldRules.totalBotShips];
-        public static PowerUp[] powerUps = new PowerUp[5];
+        public static PowerUp[] powerUps = new PowerUp[numberOfPowerUps];
         public static Ship[] localShips = new Ship[1];
 
 
@@ -179,8 +179,8 @@ namespace DalvaVo
 
 
    
-        static Texture2D[] baubleTextures = new Texture2D[18];
-        static Texture2D[] baubleTextures2 = new Texture2D[18];
+        static Texture2D[] baubleTextures = new Texture2D[Bauble.Variations];
+        static Texture2D[] baubleTextures2 = new Texture2D[Bauble.Variations];
 
 
         #endregion
@@ -304,7 +304,7 @@ namespace DalvaVo
                     loadProgress = 90;
                     break;
                 case (90):
-                    for (int i = 0; i < 18; i++)
+                    for (int i = 0; i < Bauble.Variations; i++)
                     {
                         baubleTextures[i] = contentManager.Load<Texture2D>("Textures/Spheres/Sphere" + i);
                         baubleTextures2[i] = contentManager.Load<Texture2D>("Textures/Spheres/hanger" + i);
