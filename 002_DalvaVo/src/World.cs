@@ -180,7 +180,7 @@ namespace DalvaVo
 
    
         static Texture2D[] baubleTextures = new Texture2D[Bauble.Variations];
-        static Texture2D[] baubleTextures2 = new Texture2D[Bauble.Variations];
+        static Texture2D[] baubleHangerTextures = new Texture2D[Bauble.Variations];
 
 
         #endregion
@@ -307,7 +307,7 @@ namespace DalvaVo
                     for (int i = 0; i < Bauble.Variations; i++)
                     {
                         baubleTextures[i] = contentManager.Load<Texture2D>("Textures/Spheres/Sphere" + i);
-                        baubleTextures2[i] = contentManager.Load<Texture2D>("Textures/Spheres/hanger" + i);
+                        baubleHangerTextures[i] = contentManager.Load<Texture2D>("Textures/Spheres/hanger" + i);
                     }
 
                     buildArena(contentManager);
@@ -1987,8 +1987,8 @@ namespace DalvaVo
 
                         spriteBatch.Draw(baubleTextures[(int)playerData.ShipColor],
                             darkHealthVector + new Vector2((i) * baubleTextures[(int)playerData.ShipColor].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures[(int)playerData.ShipColor].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
-                        spriteBatch.Draw(baubleTextures2[(int)playerData.ShipColor],
-                            darkHealthVector + new Vector2((i) * baubleTextures[(int)playerData.ShipColor].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures2[(int)playerData.ShipColor].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
+                        spriteBatch.Draw(baubleHangerTextures[(int)playerData.ShipColor],
+                            darkHealthVector + new Vector2((i) * baubleTextures[(int)playerData.ShipColor].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleHangerTextures[(int)playerData.ShipColor].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
 
                     }
                     Vector2 barVector = new Vector2(12, position.Y > 500 ? 66 : -66);
@@ -2059,13 +2059,13 @@ namespace DalvaVo
 
             spriteBatch.DrawString(playerFont, name, shipNamevec, color, 0, new Vector2(origin.X / 2, origin.Y / 2), scale, SpriteEffects.None, 0);
 
-            if (baubleTextures[(int)playerData.ShipColor] != null && baubleTextures2[(int)playerData.ShipColor] != null)
+            if (baubleTextures[(int)playerData.ShipColor] != null && baubleHangerTextures[(int)playerData.ShipColor] != null)
             {
                 Vector2 baubleOffset = new Vector2(190, 0);
 
                 spriteBatch.Draw(baubleTextures[(int)playerData.ShipColor], shipNamevec + baubleOffset,
                     null, Color.White, 0, new Vector2(baubleTextures[(int)playerData.ShipColor].Width / 2, baubleTextures[(int)playerData.ShipColor].Height / 2), .6f, SpriteEffects.None, 0);
-                spriteBatch.Draw(baubleTextures2[(int)playerData.ShipColor], shipNamevec + baubleOffset,
+                spriteBatch.Draw(baubleHangerTextures[(int)playerData.ShipColor], shipNamevec + baubleOffset,
                     null, Color.White, 0, new Vector2(baubleTextures[(int)playerData.ShipColor].Width / 2, baubleTextures[(int)playerData.ShipColor].Height / 2), .6f, SpriteEffects.None, 0);
 
             }
@@ -2266,8 +2266,8 @@ namespace DalvaVo
 
                 spriteBatch.Draw(baubleTextures[selectedPlayer],
                     darkHealthVector + new Vector2((i) * baubleTextures[selectedPlayer].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures[selectedPlayer].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
-                spriteBatch.Draw(baubleTextures2[selectedPlayer],
-                    darkHealthVector + new Vector2((i) * baubleTextures[selectedPlayer].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures2[selectedPlayer].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(baubleHangerTextures[selectedPlayer],
+                    darkHealthVector + new Vector2((i) * baubleTextures[selectedPlayer].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleHangerTextures[selectedPlayer].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
 
             }
             Vector2 barVector = new Vector2(12, position.Y > 500 ? 66 : -66);
