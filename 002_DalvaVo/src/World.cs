@@ -334,11 +334,11 @@ namespace DalvaVo
 
             // Generate Collision rectangles from map
 
-            TileLayer l1;
-            l1 = map.GetLayer("Collision") as TileLayer;
+            TileLayer collisionLayer;
+            collisionLayer = map.GetLayer("Collision") as TileLayer;
 
-            TileLayer l2;
-            l2 = map.GetLayer("Pickups") as TileLayer;
+            TileLayer pickupsLayer;
+            pickupsLayer = map.GetLayer("Pickups") as TileLayer;
 
             bool newBarrier = false;
             bool newFreeSpace = false;
@@ -349,14 +349,12 @@ namespace DalvaVo
                 newFreeSpace = true;
                 for (int x = 0; x < map.Width; x++)
                 {
-                    Char c = '.';
-
                     int countVertical = 0;
                     int countHorizontal = 0;
 
-                    if (x < l1.Width && y < l1.Height && l1.Tiles[x, y] != null)
+                    if (x < collisionLayer.Width && y < collisionLayer.Height && collisionLayer.Tiles[x, y] != null)
                     {
-                        foreach (Property p in l1.Tiles[x, y].Properties)
+                        foreach (Property p in collisionLayer.Tiles[x, y].Properties)
                         {
                             switch (p.Name)
                             {
@@ -461,14 +459,12 @@ namespace DalvaVo
             pairCount = 0;
             foreach (Rectangle rect1 in CollisionManager.FreeSpaceRectangles)
             {
-                Rectangle rect2;
-                rect2 = rect1;
-                foreach (Rectangle rect3 in CollisionManager.FreeSpaceRectangles)
+                foreach (Rectangle rect2 in CollisionManager.FreeSpaceRectangles)
                 {
-                    if (rect2.X == rect3.X && rect2.Width == rect3.Width && rect2.Bottom == rect3.Y && rect2.Width != 0)
+                    if (rect1.X == rect2.X && rect1.Width == rect2.Width && rect1.Bottom == rect2.Y && rect1.Width != 0)
                     {
-                        indexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect2);
-                        tempIndexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect3);
+                        indexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect1);
+                        tempIndexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect2);
                         pairCount++;
                     }
                 }
@@ -505,10 +501,8 @@ namespace DalvaVo
 
             // Set up all the Mesh Nodes to describe the Connectiveness of the game space
             int meshCounter = 0;
-            foreach (Rectangle nodeRect in CollisionManager.FreeSpaceRectangles)
+            foreach (Rectangle freeSpaceRect in CollisionManager.FreeSpaceRectangles)
             {
-                Rectangle freeSpaceRect;
-                freeSpaceRect = nodeRect;
                 Vector2 topLeft = new Vector2(freeSpaceRect.Left, freeSpaceRect.Top);
                 Vector2 botLeft = new Vector2(freeSpaceRect.Left, freeSpaceRect.Bottom);
                 Vector2 botRight = new Vector2(freeSpaceRect.Right, freeSpaceRect.Bottom);
