@@ -1350,45 +1350,45 @@ namespace DalvaVo
 
             if (powerupAvailable == true && index != -1)
             {
-                switch (PowerKey)
+                switch ((PowerupIndex)PowerKey)
                 {
-                    case 3:
+                    case PowerupIndex.DoubleLaser:
                         powerUps[index] = new DoubleLaserPowerUp();
                         break;
 
-                    case 4:
+                    case PowerupIndex.TripleLaser:
                         powerUps[index] = new TripleLaserPowerUp();
                         break;
 
-                    case 5:
+                    case PowerupIndex.Rocket:
                         powerUps[index] = new RocketPowerUp();
                         break;
 
-                    case 6:
+                    case PowerupIndex.Ghost:
                         powerUps[index] = new GhostPowerUp();
                         break;
 
-                    case 1:
+                    case PowerupIndex.TwoWayLaser:
                         powerUps[index] = new TwoWayLaserPowerUp();
                         break;
 
-                    case 2:
+                    case PowerupIndex.ThreeWayLaser:
                         powerUps[index] = new ThreeWayLaserPowerUp();
                         break;
 
-                    case 7:
+                    case PowerupIndex.TurboBoost:
                         powerUps[index] = new TurboBoostPowerUp();
                         break;
 
-                    case 9:
+                    case PowerupIndex.X2:
                         powerUps[index] = new X2PowerUp();
                         break;
 
-                    case 10:
+                    case PowerupIndex.MaxPower:
                         powerUps[index] = new MaxEnergyPowerUp();
                         break;
 
-                    case 8:
+                    case PowerupIndex.HealthRestore:
                         powerUps[index] = new HealthRestorePowerUp();
                         break;
                 }
