@@ -910,11 +910,11 @@ namespace DalvaVo
 
                         #endregion
                         #region Update Pickups
-                        foreach (GameplayObject ip in baubles)
+                        foreach (GameplayObject bauble in baubles)
                         {
-                            if (ip.Active == true)
+                            if (bauble.Active == true)
                             {
-                                ip.Update(elapsedTime);
+                                bauble.Update(elapsedTime);
                             }
                         }
 
@@ -1493,9 +1493,9 @@ namespace DalvaVo
                     playerData.Ship.Score = packetReader.ReadByte();
                     playerData.Ship.Deaths = packetReader.ReadByte();
 
-                    HalfSingle baubles = new HalfSingle();
-                    baubles.PackedValue = packetReader.ReadUInt16();
-                    playerData.Ship.BaubleCount = baubles.ToSingle();
+                    HalfSingle baubleCount = new HalfSingle();
+                    baubleCount.PackedValue = packetReader.ReadUInt16();
+                    playerData.Ship.BaubleCount = baubleCount.ToSingle();
                 }
             }
         }
@@ -1569,12 +1569,12 @@ namespace DalvaVo
             #endregion
 
             #region Draw Baubles
-            foreach (GameplayObject ip in baubles)
+            foreach (GameplayObject bauble in baubles)
             {
                 //Only draw the pickup if it is active
-                if (ip.Active == true)
+                if (bauble.Active == true)
                 {
-                    ip.Draw(elapsedTime, spriteBatch);
+                    bauble.Draw(elapsedTime, spriteBatch);
                 }
             }
             #endregion
@@ -1658,11 +1658,11 @@ namespace DalvaVo
             map.Draw(spriteBatch, new Rectangle((int)center.X, (int)center.Y, (int)(spriteBatch.GraphicsDevice.Viewport.Width / cameraZoom), (int)(spriteBatch.GraphicsDevice.Viewport.Height / cameraZoom)));
 
 
-            bool test1 = false;
-            bool test2 = false;
-            bool test3 = false;
+            bool showBarriers = false;
+            bool showFreeSpace = false;
+            bool showNavigationMesh = false;
 
-            if (test1)
+            if (showBarriers)
             {
                 for (int i = 0; i < CollisionManager.Barriers.Count; i++)
                 {
@@ -1674,7 +1674,7 @@ namespace DalvaVo
                 }
             }
 
-            if (test2)
+            if (showFreeSpace)
             {
                 for (int i = 0; i < CollisionManager.FreeSpaceRectangles.Count; i++)
                 {
@@ -1686,7 +1686,7 @@ namespace DalvaVo
                 }
             }
 
-            if (test3)
+            if (showNavigationMesh)
             {
                 for (int i = 0; i < CollisionManager.FreeSpaceRectangles.Count; i++)
                 {
