@@ -1186,8 +1186,6 @@ namespace DalvaVo
 
         void ProcessPackets()
         {
-            int levelEventKey = -99;
-
             if (networkSession != null && networkSession.LocalGamers.Count > 0)
             {
                 while (networkSession.LocalGamers[0].IsDataAvailable)
@@ -1778,7 +1776,7 @@ namespace DalvaVo
             float scale = 0.55f;
             if (networkGamer.IsLocal)
             {
-                scale = .50f + (.04f * (1 + (float)Math.Sin((double)(totalTime * 4))));
+                scale = .50f + (.04f * (1 + (float)Math.Sin(totalTime * 4)));
             }
 
             // Gamertag differs from ShipColor name
@@ -1903,11 +1901,11 @@ namespace DalvaVo
 
                         int shipType = playerData.Ship.Variation;
                         float speedBar = Ship.fullSpeed[shipType] / 400;
-                        float shieldBar = (float)Ship.shieldMaximum[shipType] / 130;
+                        float shieldBar = Ship.shieldMaximum[shipType] / 130;
                         float turningBar = Ship.rotationRadiansPerSecond[shipType] / 10;
 
                         int uniformWidth = 80;
-                        spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y - 13, (int)(uniformWidth), 35), Color.DarkBlue);
+                        spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y - 13, uniformWidth, 35), Color.DarkBlue);
                         spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y - 11, (int)(uniformWidth * speedBar), 5), Color.Lime);
                         spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y + 1, (int)(uniformWidth * shieldBar), 5), Color.Yellow);
                         spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y + 14, (int)(uniformWidth * turningBar), 5), Color.Orange);
@@ -2025,7 +2023,7 @@ namespace DalvaVo
 
             if (networkGamer.IsLocal)
             {
-                scale2 = 1f + (.04f * (1 + (float)Math.Sin((double)(totalTime * 4))));
+                scale2 = 1f + (.04f * (1 + (float)Math.Sin(totalTime * 4)));
             }
 
             // Find the gamer's name: differs between lobby screen vs. player HUD
