@@ -53,7 +53,7 @@ namespace DalvaVo
 
         public Bauble[] baubles = new Bauble[10];
         public BotShip[] botShips = new BotShip[WorldRules.totalBotShips];
-        public static PowerUp[] powerUps = new PowerUp[5];
+        public static PowerUp[] powerUps = new PowerUp[numberOfPowerUps];
         public static Ship[] localShips = new Ship[1];
 
 
@@ -179,8 +179,8 @@ namespace DalvaVo
 
 
    
-        static Texture2D[] baubleTextures = new Texture2D[18];
-        static Texture2D[] baubleTextures2 = new Texture2D[18];
+        static Texture2D[] baubleTextures = new Texture2D[Bauble.Variations];
+        static Texture2D[] baubleHangerTextures = new Texture2D[Bauble.Variations];
 
 
         #endregion
@@ -304,10 +304,10 @@ namespace DalvaVo
                     loadProgress = 90;
                     break;
                 case (90):
-                    for (int i = 0; i < 18; i++)
+                    for (int i = 0; i < Bauble.Variations; i++)
                     {
                         baubleTextures[i] = contentManager.Load<Texture2D>("Textures/Spheres/Sphere" + i);
-                        baubleTextures2[i] = contentManager.Load<Texture2D>("Textures/Spheres/hanger" + i);
+                        baubleHangerTextures[i] = contentManager.Load<Texture2D>("Textures/Spheres/hanger" + i);
                     }
 
                     buildArena(contentManager);
@@ -334,11 +334,11 @@ namespace DalvaVo
 
             // Generate Collision rectangles from map
 
-            TileLayer l1;
-            l1 = map.GetLayer("Collision") as TileLayer;
+            TileLayer collisionLayer;
+            collisionLayer = map.GetLayer("Collision") as TileLayer;
 
-            TileLayer l2;
-            l2 = map.GetLayer("Pickups") as TileLayer;
+            TileLayer pickupsLayer;
+            pickupsLayer = map.GetLayer("Pickups") as TileLayer;
 
             bool newBarrier = false;
             bool newFreeSpace = false;
@@ -349,14 +349,12 @@ namespace DalvaVo
                 newFreeSpace = true;
                 for (int x = 0; x < map.Width; x++)
                 {
-                    Char c = '.';
-
                     int countVertical = 0;
                     int countHorizontal = 0;
 
-                    if (x < l1.Width && y < l1.Height && l1.Tiles[x, y] != null)
+                    if (x < collisionLayer.Width && y < collisionLayer.Height && collisionLayer.Tiles[x, y] != null)
                     {
-                        foreach (Property p in l1.Tiles[x, y].Properties)
+                        foreach (Property p in collisionLayer.Tiles[x, y].Properties)
                         {
                             switch (p.Name)
                             {
@@ -461,14 +459,12 @@ namespace DalvaVo
             pairCount = 0;
             foreach (Rectangle rect1 in CollisionManager.FreeSpaceRectangles)
             {
-                Rectangle rect2;
-                rect2 = rect1;
-                foreach (Rectangle rect3 in CollisionManager.FreeSpaceRectangles)
+                foreach (Rectangle rect2 in CollisionManager.FreeSpaceRectangles)
                 {
-                    if (rect2.X == rect3.X && rect2.Width == rect3.Width && rect2.Bottom == rect3.Y && rect2.Width != 0)
+                    if (rect1.X == rect2.X && rect1.Width == rect2.Width && rect1.Bottom == rect2.Y && rect1.Width != 0)
                     {
-                        indexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect2);
-                        tempIndexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect3);
+                        indexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect1);
+                        tempIndexFreeSpaceList[pairCount] = CollisionManager.FreeSpaceRectangles.IndexOf(rect2);
                         pairCount++;
                     }
                 }
@@ -505,10 +501,8 @@ namespace DalvaVo
 
             // Set up all the Mesh Nodes to describe the Connectiveness of the game space
             int meshCounter = 0;
-            foreach (Rectangle nodeRect in CollisionManager.FreeSpaceRectangles)
+            foreach (Rectangle freeSpaceRect in CollisionManager.FreeSpaceRectangles)
             {
-                Rectangle freeSpaceRect;
-                freeSpaceRect = nodeRect;
                 Vector2 topLeft = new Vector2(freeSpaceRect.Left, freeSpaceRect.Top);
                 Vector2 botLeft = new Vector2(freeSpaceRect.Left, freeSpaceRect.Bottom);
                 Vector2 botRight = new Vector2(freeSpaceRect.Right, freeSpaceRect.Bottom);
@@ -916,11 +910,11 @@ namespace DalvaVo
 
                         #endregion
                         #region Update Pickups
-                        foreach (GameplayObject ip in baubles)
+                        foreach (GameplayObject bauble in baubles)
                         {
-                            if (ip.Active == true)
+                            if (bauble.Active == true)
                             {
-                                ip.Update(elapsedTime);
+                                bauble.Update(elapsedTime);
                             }
                         }
 
@@ -1192,8 +1186,6 @@ namespace DalvaVo
 
         void ProcessPackets()
         {
-            int levelEventKey = -99;
-
             if (networkSession != null && networkSession.LocalGamers.Count > 0)
             {
                 while (networkSession.LocalGamers[0].IsDataAvailable)
@@ -1356,45 +1348,45 @@ namespace DalvaVo
 
             if (powerupAvailable == true && index != -1)
             {
-                switch (PowerKey)
+                switch ((PowerupIndex)PowerKey)
                 {
-                    case 3:
+                    case PowerupIndex.DoubleLaser:
                         powerUps[index] = new DoubleLaserPowerUp();
                         break;
 
-                    case 4:
+                    case PowerupIndex.TripleLaser:
                         powerUps[index] = new TripleLaserPowerUp();
                         break;
 
-                    case 5:
+                    case PowerupIndex.Rocket:
                         powerUps[index] = new RocketPowerUp();
                         break;
 
-                    case 6:
+                    case PowerupIndex.Ghost:
                         powerUps[index] = new GhostPowerUp();
                         break;
 
-                    case 1:
+                    case PowerupIndex.TwoWayLaser:
                         powerUps[index] = new TwoWayLaserPowerUp();
                         break;
 
-                    case 2:
+                    case PowerupIndex.ThreeWayLaser:
                         powerUps[index] = new ThreeWayLaserPowerUp();
                         break;
 
-                    case 7:
+                    case PowerupIndex.TurboBoost:
                         powerUps[index] = new TurboBoostPowerUp();
                         break;
 
-                    case 9:
+                    case PowerupIndex.X2:
                         powerUps[index] = new X2PowerUp();
                         break;
 
-                    case 10:
+                    case PowerupIndex.MaxPower:
                         powerUps[index] = new MaxEnergyPowerUp();
                         break;
 
-                    case 8:
+                    case PowerupIndex.HealthRestore:
                         powerUps[index] = new HealthRestorePowerUp();
                         break;
                 }
@@ -1499,9 +1491,9 @@ namespace DalvaVo
                     playerData.Ship.Score = packetReader.ReadByte();
                     playerData.Ship.Deaths = packetReader.ReadByte();
 
-                    HalfSingle baubles = new HalfSingle();
-                    baubles.PackedValue = packetReader.ReadUInt16();
-                    playerData.Ship.BaubleCount = baubles.ToSingle();
+                    HalfSingle baubleCount = new HalfSingle();
+                    baubleCount.PackedValue = packetReader.ReadUInt16();
+                    playerData.Ship.BaubleCount = baubleCount.ToSingle();
                 }
             }
         }
@@ -1575,12 +1567,12 @@ namespace DalvaVo
             #endregion
 
             #region Draw Baubles
-            foreach (GameplayObject ip in baubles)
+            foreach (GameplayObject bauble in baubles)
             {
                 //Only draw the pickup if it is active
-                if (ip.Active == true)
+                if (bauble.Active == true)
                 {
-                    ip.Draw(elapsedTime, spriteBatch);
+                    bauble.Draw(elapsedTime, spriteBatch);
                 }
             }
             #endregion
@@ -1664,11 +1656,11 @@ namespace DalvaVo
             map.Draw(spriteBatch, new Rectangle((int)center.X, (int)center.Y, (int)(spriteBatch.GraphicsDevice.Viewport.Width / cameraZoom), (int)(spriteBatch.GraphicsDevice.Viewport.Height / cameraZoom)));
 
 
-            bool test1 = false;
-            bool test2 = false;
-            bool test3 = false;
+            bool showBarriers = false;
+            bool showFreeSpace = false;
+            bool showNavigationMesh = false;
 
-            if (test1)
+            if (showBarriers)
             {
                 for (int i = 0; i < CollisionManager.Barriers.Count; i++)
                 {
@@ -1680,7 +1672,7 @@ namespace DalvaVo
                 }
             }
 
-            if (test2)
+            if (showFreeSpace)
             {
                 for (int i = 0; i < CollisionManager.FreeSpaceRectangles.Count; i++)
                 {
@@ -1692,7 +1684,7 @@ namespace DalvaVo
                 }
             }
 
-            if (test3)
+            if (showNavigationMesh)
             {
                 for (int i = 0; i < CollisionManager.FreeSpaceRectangles.Count; i++)
                 {
@@ -1784,7 +1776,7 @@ namespace DalvaVo
             float scale = 0.55f;
             if (networkGamer.IsLocal)
             {
-                scale = .50f + (.04f * (1 + (float)Math.Sin((double)(totalTime * 4))));
+                scale = .50f + (.04f * (1 + (float)Math.Sin(totalTime * 4)));
             }
 
             // Gamertag differs from ShipColor name
@@ -1909,11 +1901,11 @@ namespace DalvaVo
 
                         int shipType = playerData.Ship.Variation;
                         float speedBar = Ship.fullSpeed[shipType] / 400;
-                        float shieldBar = (float)Ship.shieldMaximum[shipType] / 130;
+                        float shieldBar = Ship.shieldMaximum[shipType] / 130;
                         float turningBar = Ship.rotationRadiansPerSecond[shipType] / 10;
 
                         int uniformWidth = 80;
-                        spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y - 13, (int)(uniformWidth), 35), Color.DarkBlue);
+                        spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y - 13, uniformWidth, 35), Color.DarkBlue);
                         spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y - 11, (int)(uniformWidth * speedBar), 5), Color.Lime);
                         spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y + 1, (int)(uniformWidth * shieldBar), 5), Color.Yellow);
                         spriteBatch.Draw(blankTexture, new Rectangle((int)localVector2.X - 16, (int)localVector2.Y + 14, (int)(uniformWidth * turningBar), 5), Color.Orange);
@@ -1987,8 +1979,8 @@ namespace DalvaVo
 
                         spriteBatch.Draw(baubleTextures[(int)playerData.ShipColor],
                             darkHealthVector + new Vector2((i) * baubleTextures[(int)playerData.ShipColor].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures[(int)playerData.ShipColor].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
-                        spriteBatch.Draw(baubleTextures2[(int)playerData.ShipColor],
-                            darkHealthVector + new Vector2((i) * baubleTextures[(int)playerData.ShipColor].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures2[(int)playerData.ShipColor].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
+                        spriteBatch.Draw(baubleHangerTextures[(int)playerData.ShipColor],
+                            darkHealthVector + new Vector2((i) * baubleTextures[(int)playerData.ShipColor].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleHangerTextures[(int)playerData.ShipColor].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
 
                     }
                     Vector2 barVector = new Vector2(12, position.Y > 500 ? 66 : -66);
@@ -2031,7 +2023,7 @@ namespace DalvaVo
 
             if (networkGamer.IsLocal)
             {
-                scale2 = 1f + (.04f * (1 + (float)Math.Sin((double)(totalTime * 4))));
+                scale2 = 1f + (.04f * (1 + (float)Math.Sin(totalTime * 4)));
             }
 
             // Find the gamer's name: differs between lobby screen vs. player HUD
@@ -2059,13 +2051,13 @@ namespace DalvaVo
 
             spriteBatch.DrawString(playerFont, name, shipNamevec, color, 0, new Vector2(origin.X / 2, origin.Y / 2), scale, SpriteEffects.None, 0);
 
-            if (baubleTextures[(int)playerData.ShipColor] != null && baubleTextures2[(int)playerData.ShipColor] != null)
+            if (baubleTextures[(int)playerData.ShipColor] != null && baubleHangerTextures[(int)playerData.ShipColor] != null)
             {
                 Vector2 baubleOffset = new Vector2(190, 0);
 
                 spriteBatch.Draw(baubleTextures[(int)playerData.ShipColor], shipNamevec + baubleOffset,
                     null, Color.White, 0, new Vector2(baubleTextures[(int)playerData.ShipColor].Width / 2, baubleTextures[(int)playerData.ShipColor].Height / 2), .6f, SpriteEffects.None, 0);
-                spriteBatch.Draw(baubleTextures2[(int)playerData.ShipColor], shipNamevec + baubleOffset,
+                spriteBatch.Draw(baubleHangerTextures[(int)playerData.ShipColor], shipNamevec + baubleOffset,
                     null, Color.White, 0, new Vector2(baubleTextures[(int)playerData.ShipColor].Width / 2, baubleTextures[(int)playerData.ShipColor].Height / 2), .6f, SpriteEffects.None, 0);
 
             }
@@ -2266,8 +2258,8 @@ namespace DalvaVo
 
                 spriteBatch.Draw(baubleTextures[selectedPlayer],
                     darkHealthVector + new Vector2((i) * baubleTextures[selectedPlayer].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures[selectedPlayer].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
-                spriteBatch.Draw(baubleTextures2[selectedPlayer],
-                    darkHealthVector + new Vector2((i) * baubleTextures[selectedPlayer].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleTextures2[selectedPlayer].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(baubleHangerTextures[selectedPlayer],
+                    darkHealthVector + new Vector2((i) * baubleTextures[selectedPlayer].Width * baubleScale, 0), null, Color.White * .5f, 0, new Vector2(baubleHangerTextures[selectedPlayer].Width / 2, 0), baubleScale, SpriteEffects.None, 0);
 
             }
             Vector2 barVector = new Vector2(12, position.Y > 500 ? 66 : -66);
