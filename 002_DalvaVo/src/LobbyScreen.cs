@@ -380,7 +380,7 @@ namespace DalvaVo
                     {
                         // A leading int 0 precedes the serialized PlayerData. The join broadcast
                         // writes the same prefix, so both sends share one layout.
-                        packetWriter.Write(0);
+                        packetWriter.Write((int)World.PacketTypes.PlayerData);
                         data.Serialize(packetWriter);
                         // SendData consumes the writer's contents, so the shared packetWriter
                         // starts empty for the next packet.
@@ -786,7 +786,7 @@ namespace DalvaVo
 
                 if (data != null)
                 {
-                    packetWriter.Write(0);
+                    packetWriter.Write((int)World.PacketTypes.PlayerData);
                     data.Serialize(packetWriter);
                     networkSession.LocalGamers[0].SendData(packetWriter,
                                         SendDataOptions.ReliableInOrder, e.Gamer);
