@@ -706,11 +706,11 @@ namespace DalvaVo
             if (networkSession != null && networkSession.IsHost)
                 msg = "It is unusual for the HOST to exit the lobby \nAre you sure?";
 
-            MessageBoxScreen confirmPauseMessageBox = new MessageBoxScreen(msg,
+            MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(msg,
                                                                            false);
-            confirmPauseMessageBox.Accepted += ExitMessageBoxAccepted;
+            confirmExitMessageBox.Accepted += ExitMessageBoxAccepted;
 
-            ScreenManager.AddScreen(confirmPauseMessageBox);
+            ScreenManager.AddScreen(confirmExitMessageBox);
         }
 
 
