@@ -627,7 +627,7 @@ namespace DalvaVo
                 //draw mission
                 int missionTextOffsetX = ((int)iconPosition.X - 535);
                 int missionTextSpacing = 200;
-                Vector2 missionTextPosition = new Vector2((int)missionTextOffsetX, iconPosition.Y);
+                Vector2 missionTextPosition = new Vector2(missionTextOffsetX, iconPosition.Y);
                 if (WorldRules.currentMission != null)
                 {
                     //title
@@ -669,9 +669,8 @@ namespace DalvaVo
                 //Important, here!
                 for (int i = 0; i < networkSession.AllGamers.Count; i++)
                 {
-                    int userIndex = i;
                     
-                    if (world != null) world.DrawSinglePlayerData((float)gameTime.TotalGameTime.TotalSeconds, networkSession.AllGamers[userIndex], playerColorPositions[i%2], ScreenManager.SpriteBatch, true, false, currentShipAvailable);
+                    if (world != null) world.DrawSinglePlayerData((float)gameTime.TotalGameTime.TotalSeconds, networkSession.AllGamers[i], playerColorPositions[i%2], ScreenManager.SpriteBatch, true, false, currentShipAvailable);
                     playerColorPositions[i % 2].Y += ScreenManager.GraphicsDevice.Viewport.Height * .075f;
                 }
 
