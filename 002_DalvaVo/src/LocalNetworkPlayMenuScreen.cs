@@ -120,8 +120,6 @@ namespace DalvaVo
 		public override void LoadContent() {
 			titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Headers/MultiplayerHeader01");
 			tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Headers/SystemLinkTagline01");
-			int width = ScreenManager.GraphicsDevice.Viewport.Width;
-			int height = ScreenManager.GraphicsDevice.Viewport.Height;
 			base.LoadContent();
 		}
 

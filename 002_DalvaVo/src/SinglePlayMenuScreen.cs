@@ -108,8 +108,6 @@ namespace DalvaVo
                 "Textures/Headers/SpacePiranhaHeader01");
             tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>(
                 "Textures/Headers/MainMenuTagline01");
-            int sX = ScreenManager.GraphicsDevice.Viewport.Width;
-            int sY = ScreenManager.GraphicsDevice.Viewport.Height;
             base.LoadContent();
 
         }
