@@ -298,7 +298,7 @@ namespace DalvaVo
                 // Only the controlling gamer is passed as a local player. One of the
                 // World.MaximumPlayers slots is reserved as private.
                 result = Net.NetworkSession.BeginCreate(sessionType,
-                    (IEnumerable<SignedInGamer>)localGamers,
+                    localGamers,
                     World.MaximumPlayers,
                     1, // privateGamerSlots  
                     null, // properties
