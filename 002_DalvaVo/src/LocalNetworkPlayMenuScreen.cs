@@ -251,13 +251,13 @@ namespace DalvaVo
 			// Indexing by PlayerIndex returns null when that player is not signed in, which is
 			// turned into GamerPrivilegeException here and is thrown before the try, so the caller
 			// sees it.
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
@@ -316,13 +316,13 @@ namespace DalvaVo
 			// Search for games - we have to collect the local SignedInGamer's that we 
 			// want to play with into one List object.
 			List<SignedInGamer> localGamers = new List<SignedInGamer>();
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
@@ -377,13 +377,13 @@ namespace DalvaVo
 		void CreateSession(NetworkSessionType sessionType)
 		{
 			List<SignedInGamer> localGamers = new List<SignedInGamer>();
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
@@ -445,15 +445,15 @@ namespace DalvaVo
 			ScreenManager.AddScreen(searchScreen);
 
 			List<SignedInGamer> localGamers = new List<SignedInGamer>();
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
 			// This throw comes after the results screen is already added, so on failure that
 			// screen stays open with no search feeding it.
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
