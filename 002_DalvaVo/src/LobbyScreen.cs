@@ -380,7 +380,7 @@ namespace DalvaVo
                     {
                         // A leading int 0 precedes the serialized PlayerData. The join broadcast
                         // writes the same prefix, so both sends share one layout.
-                        packetWriter.Write(0);
+                        packetWriter.Write((int)World.PacketTypes.PlayerData);
                         data.Serialize(packetWriter);
                         // SendData consumes the writer's contents, so the shared packetWriter
                         // starts empty for the next packet.
@@ -706,11 +706,11 @@ namespace DalvaVo
             if (networkSession != null && networkSession.IsHost)
                 msg = "It is unusual for the HOST to exit the lobby \nAre you sure?";
 
-            MessageBoxScreen confirmPauseMessageBox = new MessageBoxScreen(msg,
+            MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(msg,
                                                                            false);
-            confirmPauseMessageBox.Accepted += ExitMessageBoxAccepted;
+            confirmExitMessageBox.Accepted += ExitMessageBoxAccepted;
 
-            ScreenManager.AddScreen(confirmPauseMessageBox);
+            ScreenManager.AddScreen(confirmExitMessageBox);
         }
 
 
@@ -786,7 +786,7 @@ namespace DalvaVo
 
                 if (data != null)
                 {
-                    packetWriter.Write(0);
+                    packetWriter.Write((int)World.PacketTypes.PlayerData);
                     data.Serialize(packetWriter);
                     networkSession.LocalGamers[0].SendData(packetWriter,
                                         SendDataOptions.ReliableInOrder, e.Gamer);

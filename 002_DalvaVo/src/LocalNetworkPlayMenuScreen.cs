@@ -120,8 +120,6 @@ namespace DalvaVo
 		public override void LoadContent() {
 			titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Headers/MultiplayerHeader01");
 			tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Headers/SystemLinkTagline01");
-			int width = ScreenManager.GraphicsDevice.Viewport.Width;
-			int height = ScreenManager.GraphicsDevice.Viewport.Height;
 			base.LoadContent();
 		}
 
@@ -253,13 +251,13 @@ namespace DalvaVo
 			// Indexing by PlayerIndex returns null when that player is not signed in, which is
 			// turned into GamerPrivilegeException here and is thrown before the try, so the caller
 			// sees it.
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
@@ -318,13 +316,13 @@ namespace DalvaVo
 			// Search for games - we have to collect the local SignedInGamer's that we 
 			// want to play with into one List object.
 			List<SignedInGamer> localGamers = new List<SignedInGamer>();
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
@@ -379,13 +377,13 @@ namespace DalvaVo
 		void CreateSession(NetworkSessionType sessionType)
 		{
 			List<SignedInGamer> localGamers = new List<SignedInGamer>();
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{
@@ -447,15 +445,15 @@ namespace DalvaVo
 			ScreenManager.AddScreen(searchScreen);
 
 			List<SignedInGamer> localGamers = new List<SignedInGamer>();
-			SignedInGamer host = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+			SignedInGamer signedInGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
 			// This throw comes after the results screen is already added, so on failure that
 			// screen stays open with no search feeding it.
-			if (host == null)
+			if (signedInGamer == null)
 				// The controlling player is not signed in.
 				throw new GamerPrivilegeException();
 
-			localGamers.Add(host);
+			localGamers.Add(signedInGamer);
 
 			try
 			{

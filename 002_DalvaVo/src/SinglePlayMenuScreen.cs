@@ -108,8 +108,6 @@ namespace DalvaVo
                 "Textures/Headers/SpacePiranhaHeader01");
             tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>(
                 "Textures/Headers/MainMenuTagline01");
-            int sX = ScreenManager.GraphicsDevice.Viewport.Width;
-            int sY = ScreenManager.GraphicsDevice.Viewport.Height;
             base.LoadContent();
 
         }
@@ -300,7 +298,7 @@ namespace DalvaVo
                 // Only the controlling gamer is passed as a local player. One of the
                 // World.MaximumPlayers slots is reserved as private.
                 result = Net.NetworkSession.BeginCreate(sessionType,
-                    (IEnumerable<SignedInGamer>)localGamers,
+                    localGamers,
                     World.MaximumPlayers,
                     1, // privateGamerSlots  
                     null, // properties
