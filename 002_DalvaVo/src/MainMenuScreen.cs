@@ -350,17 +350,17 @@ namespace DalvaVo
             WorldRules.currentEngagement = EngagementType.OnlineCombat;
 
             List<SignedInGamer> gamers = new List<SignedInGamer>();
-            SignedInGamer aimingPlayer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
+            SignedInGamer controllingGamer = Gamer.SignedInGamers[WorldRules.controllingPlayer];
 
             // Joining an invite needs the controlling player to be signed in. Without that player
             // there is no gamer to pass to BeginJoinInvited.
-            if (aimingPlayer == null)
+            if (controllingGamer == null)
             {
 
                 throw new GamerPrivilegeException();
             }
 
-            gamers.Add(aimingPlayer);
+            gamers.Add(controllingGamer);
 
 
             try
@@ -424,9 +424,9 @@ namespace DalvaVo
             // Can test for null because EndJoin() may have bombed.
             if (session != null)
             {
-                LobbyScreen rss = new LobbyScreen(session);
-                rss.ScreenManager = ScreenManager;
-                ScreenManager.AddScreen(rss);
+                LobbyScreen lobbyScreen = new LobbyScreen(session);
+                lobbyScreen.ScreenManager = ScreenManager;
+                ScreenManager.AddScreen(lobbyScreen);
 
             }
 
@@ -567,7 +567,7 @@ namespace DalvaVo
 
 			// The header is centred horizontally from its texture width, at 4.5% of the viewport
 			// height. This position is used for drawing, not titlePosition.
-			Vector2 titlePosition1 = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * .045f);
+			Vector2 headerPosition = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * .045f);
 
 			float tmpTagLineWidth = 0;
 
@@ -582,7 +582,7 @@ namespace DalvaVo
 
 			// During a transition the header slides up and the tag line slides down, both by up to
 			// 256 pixels.
-			titlePosition1.Y -= transitionOffset * 256;
+			headerPosition.Y -= transitionOffset * 256;
 			tagLinePosition.Y += transitionOffset * 256;
 
 
@@ -595,7 +595,7 @@ namespace DalvaVo
 			Color UIColor = color * alpha;
 
 			ScreenManager.SpriteBatch.Begin();
-			ScreenManager.SpriteBatch.Draw(titleTexture, titlePosition1, UIColor);
+			ScreenManager.SpriteBatch.Draw(titleTexture, headerPosition, UIColor);
 
 			if (Guide.IsTrialMode)
 				ScreenManager.SpriteBatch.Draw(trialModeTagLineTexture, tagLinePosition, UIColor);
