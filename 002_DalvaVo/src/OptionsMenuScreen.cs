@@ -370,8 +370,7 @@ namespace DalvaVo
         {
 
             // Truncates to six steps from 0 to 5. For example, 0.5 gives 2 and 1.0 gives 5.
-            int v = (int)(musicVolume * 5);
-            return v;
+            return (int)(musicVolume * 5);
         }
 
         /// <summary>
