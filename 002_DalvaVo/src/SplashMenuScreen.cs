@@ -157,7 +157,7 @@ namespace DalvaVo
                 GamePadState gp = GamePad.GetState(i);
                 if (gp.IsButtonDown(Buttons.A) || gp.IsButtonDown(Buttons.Start))
                 {
-                    WorldRules.controllingPlayer = (PlayerIndex)i;
+                    WorldRules.controllingPlayer = i;
                 }
             }
 
@@ -263,8 +263,8 @@ namespace DalvaVo
             {
                 lineNum++;
                 lineSize = font.MeasureString(line);
-                lineBasePos = new Vector2((float)(ScreenManager.GraphicsDevice.Viewport.Width / 2),
-                    (float)(60 * lineNum));
+                lineBasePos = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2,
+                    60 * lineNum);
 
                 spriteBatch.DrawString(font, line, lineBasePos, Color.Yellow,
                     0, new Vector2(lineSize.X / 2, lineSize.Y / 2), fontScale, SpriteEffects.None, 0);
