@@ -98,24 +98,24 @@ namespace DalvaVo
             //ship texture guys created though worldrules
             int Y = 30;
             int addter = 18;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "Highscores Test"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "Highscores Test"));
             Y += addter;
             Y += addter;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "(L)T Add Highscore for you"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "(L)T Add Highscore for you"));
             Y += addter;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "(R)T Add Highscore for random"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "(R)T Add Highscore for random"));
             Y += addter;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "(X) Filter Highscores"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "(X) Filter Highscores"));
             Y += addter;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "(Y) Save Highscores"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "(Y) Save Highscores"));
             Y += addter;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "START(ENTER) Clear Highscores"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "START(ENTER) Clear Highscores"));
             Y += addter;
-            instructionsText.Add(new Text(new Vector2((float)(80), (float)(Y)), "RB(CTRL) Trim Highscores"));
+            instructionsText.Add(new Text(new Vector2(80, Y), "RB(CTRL) Trim Highscores"));
             Y += addter;
-            autosaveText = new Text(new Vector2((float)(80), (float)(Y)), "LB) Autosave is OFF");
+            autosaveText = new Text(new Vector2(80, Y), "LB) Autosave is OFF");
             Y += addter;
-            timerText = new Text(new Vector2((float)(80), (float)(Y)), "Sharing Ends : ");
+            timerText = new Text(new Vector2(80, Y), "Sharing Ends : ");
         }
 
 
@@ -367,7 +367,7 @@ namespace DalvaVo
                     {
                         if (highscores[c].Note == "Missions")
                         {
-                            hiscoreText.Add(new Text(new Vector2(270 + vec.X, 165 + vec.Y), current.Gamertag.ToString()));
+                            hiscoreText.Add(new Text(new Vector2(270 + vec.X, 165 + vec.Y), current.Gamertag));
                             // Missions are displayed out of a fixed total of 30.
                             hiscoreText.Add(new Text(new Vector2(270 + vec.X, 244 + vec.Y), current.Score.ToString()+"/30"));
                         }
