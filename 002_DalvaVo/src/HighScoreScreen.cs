@@ -33,7 +33,7 @@ namespace DalvaVo
         private GamePadState currentState;
 
         private SpriteFont NRFont;
-        private Texture2D titleTexture0;
+        private Texture2D titleTexture;
 
         private Texture2D RedXTexture;
         private Texture2D[] rankTexture = new Texture2D[10];
@@ -93,28 +93,28 @@ namespace DalvaVo
             blankTexture = ScreenManager.Content.Load<Texture2D>("Textures/blank");
             if (WorldRules.primaryShipTextures[0] == null) WorldRules.loadShipAndRankGraphics(ScreenManager.Content);
 
-            titleTexture0 = this.ScreenManager.Game.Content.Load<Texture2D>("Textures/Screens/PlayerProgressScreen");
+            titleTexture = this.ScreenManager.Game.Content.Load<Texture2D>("Textures/Screens/PlayerProgressScreen");
             BGTexture = this.ScreenManager.Game.Content.Load<Texture2D>("Textures/Screens/HighScoreScreen");
             //ship texture guys created though worldrules
             int Y = 30;
-            int addter = 18;
+            int lineSpacing = 18;
             instructionsText.Add(new Text(new Vector2(80, Y), "Highscores Test"));
-            Y += addter;
-            Y += addter;
+            Y += lineSpacing;
+            Y += lineSpacing;
             instructionsText.Add(new Text(new Vector2(80, Y), "(L)T Add Highscore for you"));
-            Y += addter;
+            Y += lineSpacing;
             instructionsText.Add(new Text(new Vector2(80, Y), "(R)T Add Highscore for random"));
-            Y += addter;
+            Y += lineSpacing;
             instructionsText.Add(new Text(new Vector2(80, Y), "(X) Filter Highscores"));
-            Y += addter;
+            Y += lineSpacing;
             instructionsText.Add(new Text(new Vector2(80, Y), "(Y) Save Highscores"));
-            Y += addter;
+            Y += lineSpacing;
             instructionsText.Add(new Text(new Vector2(80, Y), "START(ENTER) Clear Highscores"));
-            Y += addter;
+            Y += lineSpacing;
             instructionsText.Add(new Text(new Vector2(80, Y), "RB(CTRL) Trim Highscores"));
-            Y += addter;
+            Y += lineSpacing;
             autosaveText = new Text(new Vector2(80, Y), "LB) Autosave is OFF");
-            Y += addter;
+            Y += lineSpacing;
             timerText = new Text(new Vector2(80, Y), "Sharing Ends : ");
         }
 
@@ -385,7 +385,7 @@ namespace DalvaVo
                         }
                         if (highscores[c].Note == "Rank")
                         {
-                            int count = 9;
+                            int charWidth = 9;
                             // The rank level is the number of unlocked rank items minus one,
                             // clamped. The upper clamp of 10 is one past the last rankTitles
                             // index, which is 9.
@@ -396,7 +396,7 @@ namespace DalvaVo
                             // The title is roughly centred near x = 790 by assuming about 9 px per
                             // character. For example, "Colonel" (7 characters) gives 790 - 3 * 9 =
                             // 763 before vec.X is added.
-                            RankNameText = new Text(new Vector2( 790 - (rankTitles[RankIndex].Length / 2) *  count + vec.X, 265 + vec.Y), rankTitles[RankIndex]);
+                            RankNameText = new Text(new Vector2( 790 - (rankTitles[RankIndex].Length / 2) *  charWidth + vec.X, 265 + vec.Y), rankTitles[RankIndex]);
                         }
                     }
                 }
@@ -413,10 +413,10 @@ namespace DalvaVo
                 ArenasIndex = 2;
                 ShipsIndex = 2;
                 RankIndex = 0;
-                int count = 9;
+                int charWidth = 9;
                 string temp = "Level : " + (RankIndex);
                 RankLevelText = new Text(new Vector2(750 + vec.X, 145 + vec.Y), temp);
-                RankNameText = new Text(new Vector2(790 - (rankTitles[RankIndex].Length / 2) * count + vec.X, 265 + vec.Y), rankTitles[RankIndex]);
+                RankNameText = new Text(new Vector2(790 - (rankTitles[RankIndex].Length / 2) * charWidth + vec.X, 265 + vec.Y), rankTitles[RankIndex]);
             }
         }
 
@@ -469,7 +469,7 @@ namespace DalvaVo
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
-            Vector2 titleSafePosition = new Vector2((viewportSize.X - titleTexture0.Width) / 2, viewportSize.Y * .03f);
+            Vector2 titleSafePosition = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * .03f);
 
             // The title safe position should move faster than the title fades, to make it look
             // like the title is accelerating away as it fades out. We therefore raise the
@@ -483,41 +483,41 @@ namespace DalvaVo
 
             ScreenManager.SpriteBatch.Begin();
 
-            ScreenManager.SpriteBatch.Draw(titleTexture0, titleSafePosition, Color.White);
+            ScreenManager.SpriteBatch.Draw(titleTexture, titleSafePosition, Color.White);
             // The badge is drawn only once a rank has been resolved this frame. The % 10 keeps the
             // clamped value 10 inside the 10-entry texture array.
             if (RankIndex >= 0) ScreenManager.SpriteBatch.Draw(WorldRules.rankTexture[RankIndex%10], new Vector2(930, 210) + dVector2, Color.White);
 
 
-            for (int carry = 0; carry < 10; carry++)
+            for (int i = 0; i < 10; i++)
             {
                 bool redX = false;
                 // Ships use every second colour from the first 18 ship colours: indices 0, 2, ...,
                 // 16, then wrapping back to 0 for the tenth ship.
-                Color color1 = Ship.ShipColors[(carry * 2) % 18];
+                Color color1 = Ship.ShipColors[(i * 2) % 18];
                 Color greyOut = Color.White;
                 // Ships with index ShipsIndex or above are locked. With ShipsIndex at 2, ships 0
                 // and 1 are shown in full, and ships 2 through 9 are greyed out and drawn with a
                 // red X.
-                if (carry > ShipsIndex - 1) {color1 = Color.DarkGray * 0.5f; greyOut = Color.DarkGray * 0.5f; redX = true;};
+                if (i > ShipsIndex - 1) {color1 = Color.DarkGray * 0.5f; greyOut = Color.DarkGray * 0.5f; redX = true;};
                 // Ships are laid out using the width of the first texture, so every ship texture
                 // is assumed to have that width.
-                Vector2 vec2 = new Vector2(430 + (carry * WorldRules.primaryShipTextures[0].Width), 460) + dVector2;
-                ScreenManager.SpriteBatch.Draw(WorldRules.primaryShipTextures[carry], vec2, greyOut);
-                ScreenManager.SpriteBatch.Draw(WorldRules.overlayShipTextures[carry], vec2, color1); 
+                Vector2 vec2 = new Vector2(430 + (i * WorldRules.primaryShipTextures[0].Width), 460) + dVector2;
+                ScreenManager.SpriteBatch.Draw(WorldRules.primaryShipTextures[i], vec2, greyOut);
+                ScreenManager.SpriteBatch.Draw(WorldRules.overlayShipTextures[i], vec2, color1); 
                 if (redX) ScreenManager.SpriteBatch.Draw(WorldRules.RedXTexture, vec2, Color.White);
             }
             
-            for (int carry = 0; carry < 6; carry++)
+            for (int i = 0; i < 6; i++)
             {
                 bool redX = false;
                 Vector2 vecOffset = new Vector2(16,16);
                 Color greyOut = Color.White;
                 // Arenas follow the same unlock rule as ships. The red X is shifted 16 px into
                 // each arena icon.
-                if (carry > ArenasIndex - 1) { greyOut = Color.DarkGray * 0.5f; redX = true; };
-                Vector2 vec2 = new Vector2(430 + (carry * WorldRules.levelIconTextures[0].Width), 350) + dVector2;
-                ScreenManager.SpriteBatch.Draw(WorldRules.levelIconTextures[carry], vec2, greyOut);
+                if (i > ArenasIndex - 1) { greyOut = Color.DarkGray * 0.5f; redX = true; };
+                Vector2 vec2 = new Vector2(430 + (i * WorldRules.levelIconTextures[0].Width), 350) + dVector2;
+                ScreenManager.SpriteBatch.Draw(WorldRules.levelIconTextures[i], vec2, greyOut);
                 if (redX) ScreenManager.SpriteBatch.Draw(WorldRules.RedXTexture, vec2 + vecOffset, Color.White);
             }
 
