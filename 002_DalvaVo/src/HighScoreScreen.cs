@@ -391,8 +391,7 @@ namespace DalvaVo
                             // index, which is 9.
                             RankIndex = AchievementManager._achievementManager.CountUnlockedItems(AchievementType.Rank) - 1;
                             if (RankIndex < 0) RankIndex = 0; if (RankIndex > 10) RankIndex = 10;
-                            string temp = "Level : " + (RankIndex);
-                            RankLevelText = new Text(new Vector2(750 +  vec.X, 145 + vec.Y), temp);
+                            RankLevelText = new Text(new Vector2(750 +  vec.X, 145 + vec.Y), "Level : " + RankIndex);
                             // The title is roughly centred near x = 790 by assuming about 9 px per
                             // character. For example, "Colonel" (7 characters) gives 790 - 3 * 9 =
                             // 763 before vec.X is added.
@@ -414,8 +413,7 @@ namespace DalvaVo
                 ShipsIndex = 2;
                 RankIndex = 0;
                 int charWidth = 9;
-                string temp = "Level : " + (RankIndex);
-                RankLevelText = new Text(new Vector2(750 + vec.X, 145 + vec.Y), temp);
+                RankLevelText = new Text(new Vector2(750 + vec.X, 145 + vec.Y), "Level : " + RankIndex);
                 RankNameText = new Text(new Vector2(790 - (rankTitles[RankIndex].Length / 2) * charWidth + vec.X, 265 + vec.Y), rankTitles[RankIndex]);
             }
         }
