@@ -295,7 +295,6 @@ namespace DalvaVo
 
             Vector2 drawShadowOffset = new Vector2(2, 3);
 
-            Color blackText = textColor;
 
 
 
@@ -303,12 +302,12 @@ namespace DalvaVo
             // The frame reaches 120 px past each side of the text and is at least 600x200. For
             // text 200 px wide on a 1280 screen, the left edge is min(420, 340) = 340 and the
             // width is 600.
-            int shadowOffset = 120;
+            int framePadding = 120;
 
-            Rectangle hiddenBackgroundPosition = new Rectangle(
-            (int)Math.Min(centreScreen.X - (textSize.X / 2) - shadowOffset, centreScreen.X - 300),
+            Rectangle frameRectangle = new Rectangle(
+            (int)Math.Min(centreScreen.X - (textSize.X / 2) - framePadding, centreScreen.X - 300),
             (int)Math.Min(centreScreen.Y - (textSize.Y * 1.7), centreScreen.Y + 50.0f),
-                      (int)Math.Max(textSize.X + 2 * shadowOffset, 600),
+                      (int)Math.Max(textSize.X + 2 * framePadding, 600),
                       (int)Math.Max(textSize.Y, 200)
             );
 
@@ -324,7 +323,7 @@ namespace DalvaVo
             // Below the threshold only the prompts are drawn, without frame or message.
             if (TransitionAlpha >= transitionThreshold)
             {
-                spriteBatch.Draw(frameTexture, hiddenBackgroundPosition, popupSource, Color.White);
+                spriteBatch.Draw(frameTexture, frameRectangle, popupSource, Color.White);
 
 
 
