@@ -313,12 +313,12 @@ namespace DalvaVo
                                    SpriteEffects.None,
                                                0f);
 
-                Vector2 origin = new Vector2(0, (float)(font.LineSpacing / 2));
+                Vector2 origin = new Vector2(0, font.LineSpacing / 2);
 
                 Vector2 textSize = font.MeasureString("Get Ready..");
                 // The half-width is scaled by the 1.4 zoom so the enlarged text stays centred. The
                 // origin puts Y at the text's vertical middle.
-                textPosition.X = (float)(viewportSize.X / 2) - ((float)(textSize.X) / 2.0f) * (zoomScreen); //center
+                textPosition.X = viewportSize.X / 2 - (textSize.X / 2.0f) * zoomScreen; //center
 
                 textPosition.Y = markerGlowPos.Y - 120;
                 textPosition.Y += floatAmount;
