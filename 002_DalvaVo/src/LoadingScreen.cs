@@ -248,7 +248,7 @@ namespace DalvaVo
                 Vector2 BGOrigin = new Vector2(0, 0);
 
                 // Used as the origin below, so the background is centred on the glow position.
-                Vector2 BGspriteposition = new Vector2(BGTexture.Width / 2, BGTexture.Height / 2);
+                Vector2 BGspriteOrigin = new Vector2(BGTexture.Width / 2, BGTexture.Height / 2);
                 Vector2 GlassSpriteorg = new Vector2(glassTexture.Width / 2, glassTexture.Height / 2);
 
 
@@ -293,7 +293,7 @@ namespace DalvaVo
 
                 batch.Draw(BGTexture, markerGlowPos, null, Color.White,
                                      0,
-                                     BGspriteposition,
+                                     BGspriteOrigin,
                                      1,
                                      SpriteEffects.None,
                                                  0f);
