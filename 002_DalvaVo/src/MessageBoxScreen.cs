@@ -190,10 +190,10 @@ namespace DalvaVo
             // Grows the box by 10% on every side. A 200 px wide box moves 20 px left and becomes
             // 240 px wide. The shifts run before Width and Height grow, so they use the unpadded
             // size.
-            backgroundRectangle.X -= (int)(0.1f * (float)backgroundRectangle.Width);
-            backgroundRectangle.Y -= (int)(0.1f * (float)backgroundRectangle.Height);
-            backgroundRectangle.Width += (int)(0.2f * (float)backgroundRectangle.Width);
-            backgroundRectangle.Height += (int)(0.2f * (float)backgroundRectangle.Height);
+            backgroundRectangle.X -= (int)(0.1f * backgroundRectangle.Width);
+            backgroundRectangle.Y -= (int)(0.1f * backgroundRectangle.Height);
+            backgroundRectangle.Width += (int)(0.2f * backgroundRectangle.Width);
+            backgroundRectangle.Height += (int)(0.2f * backgroundRectangle.Height);
 
 
             // Draw an outline rectangle behind actual popup screen
