@@ -165,8 +165,8 @@ namespace DalvaVo
         {
             // The RGB expressions reduce to TransitionAlpha, so all four channels are equal; for
             // example, alpha 128 gives (128,128,128,128).
-            Color colorFade = new Color((int)((255 * TransitionAlpha) / 255),
-                (int)((255 * TransitionAlpha) / 255), (int)((255 * TransitionAlpha) / 255), (int)TransitionAlpha);
+            Color colorFade = new Color((255 * TransitionAlpha) / 255,
+                (255 * TransitionAlpha) / 255, (255 * TransitionAlpha) / 255, (int)TransitionAlpha);
 
             
             
