@@ -344,30 +344,30 @@ namespace DalvaVo
 			catch (NetworkException ne)
 			{
 				// there was a problem searching for the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed searching for the session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to search for session:  " + ne.Message);
 			}
 			catch (GamerPrivilegeException ge)
 			{
 				// there was a problem searching for the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"You do not have permission to search for a session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Insufficient privilege to search for session:  " +
 							ge.Message);
@@ -407,30 +407,30 @@ namespace DalvaVo
 			catch (NetworkException ne)
 			{
 				// there was a problem creating the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed creating the session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to create session:  " + ne.Message);
 			}
 			catch (GamerPrivilegeException ge)
 			{
 				// there was a problem creating the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"You do not have permission to create a session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Insufficient privilege to create session:  " + ge.Message);
 			}
@@ -475,30 +475,30 @@ namespace DalvaVo
 			catch (NetworkException ne)
 			{
 				// there was a problem searching for the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed searching for the session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to search for session:  " + ne.Message);
 			}
 			catch (GamerPrivilegeException ge)
 			{
 				// there was a problem searching for the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"You do not have permission to search for a session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Insufficient privilege to search for session:  " + ge.Message);
 			}
@@ -537,30 +537,30 @@ namespace DalvaVo
 					catch (NetworkException ne)
 					{
 						// there was a problem joining the session
-						MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+						MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 								"Failed joining the session.");
 
-						confirmQuitMessageBox.Accepted +=
+						failedMessageBox.Accepted +=
 							new EventHandler<EventArgs>(FailedMessageBox);
-						confirmQuitMessageBox.Cancelled +=
+						failedMessageBox.Cancelled +=
 							new EventHandler<EventArgs>(FailedMessageBox);
 
-						ScreenManager.AddScreen(confirmQuitMessageBox);
+						ScreenManager.AddScreen(failedMessageBox);
 
 						System.Console.WriteLine("Failed to join session:  " + ne.Message);
 					}
 					catch (GamerPrivilegeException ge)
 					{
 						// there was a problem joining the session
-						MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+						MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 								"You do not have permission to join a session.");
 
-						confirmQuitMessageBox.Accepted +=
+						failedMessageBox.Accepted +=
 							new EventHandler<EventArgs>(FailedMessageBox);
-						confirmQuitMessageBox.Cancelled +=
+						failedMessageBox.Cancelled +=
 							new EventHandler<EventArgs>(FailedMessageBox);
 
-						ScreenManager.AddScreen(confirmQuitMessageBox);
+						ScreenManager.AddScreen(failedMessageBox);
 
 						System.Console.WriteLine("Insufficient privilege to join session:  " + ge.Message);
 					}
@@ -568,30 +568,30 @@ namespace DalvaVo
 				else
 				{
 					// no session was found
-					MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+					MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 							"No matches were found.");
 
-					confirmQuitMessageBox.Accepted +=
+					failedMessageBox.Accepted +=
 						new EventHandler<EventArgs>(FailedMessageBox);
-					confirmQuitMessageBox.Cancelled +=
+					failedMessageBox.Cancelled +=
 						new EventHandler<EventArgs>(FailedMessageBox);
 
-					ScreenManager.AddScreen(confirmQuitMessageBox);
+					ScreenManager.AddScreen(failedMessageBox);
 				}
 
 			}
 			catch (Exception ge) when (ge is GamerPrivilegeException || ge is NetworkException)
 			{
 				// there was a problem searching for the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						ge.Message);
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 			}
 		}
 
@@ -609,30 +609,30 @@ namespace DalvaVo
 			catch (NetworkException ne)
 			{
 				// there was a problem creating the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed creating the session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to create session:  " + ne.Message);
 			}
 			catch (GamerPrivilegeException ge)
 			{
 				// there was a problem creating the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"You do not have permission to create a session. " + ge.Message);
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Insufficient privilege to create session:  " + ge.Message);
 			}
@@ -662,30 +662,30 @@ namespace DalvaVo
 			catch (NetworkException ne)
 			{
 				// there was a problem joining the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed joining the session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to join session:  " + ne.Message);
 			}
 			catch (GamerPrivilegeException ge)
 			{
 				// there was a problem joining the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"You do not have permission to join a session.");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Insufficient privilege to join session:  " + ge.Message);
 			}
@@ -721,30 +721,30 @@ namespace DalvaVo
 			catch (NetworkSessionJoinException ne)
 			{
 				// there was a problem joining the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed joining the session (" + ne.JoinError.ToString() + ").");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to join session:  " + ne.Message);
 			}
 			catch (Exception ex)
 			{
 				// there was a problem joining the session
-				MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(
+				MessageBoxScreen failedMessageBox = new MessageBoxScreen(
 						"Failed joining the session (" + ex.Message + ").");
 
-				confirmQuitMessageBox.Accepted +=
+				failedMessageBox.Accepted +=
 					new EventHandler<EventArgs>(FailedMessageBox);
-				confirmQuitMessageBox.Cancelled +=
+				failedMessageBox.Cancelled +=
 					new EventHandler<EventArgs>(FailedMessageBox);
 
-				ScreenManager.AddScreen(confirmQuitMessageBox);
+				ScreenManager.AddScreen(failedMessageBox);
 
 				System.Console.WriteLine("Failed to join session:  " + ex.Message);
 			}
